@@ -1,0 +1,19 @@
+namespace profile.profile
+{
+    public partial class jl_insert
+    {
+        protected global::System.Web.UI.WebControls.TextBox txt_opname;
+
+        protected global::System.Web.UI.WebControls.DropDownList ddl_jlsource;
+
+        protected global::System.Web.UI.WebControls.TextBox txt_filename1;
+
+        protected global::System.Web.UI.WebControls.FileUpload fu1;
+
+        protected global::System.Web.UI.WebControls.TextBox txt_filename2;
+
+        protected global::System.Web.UI.WebControls.FileUpload fu2;
+
+        protected global::System.Web.UI.WebControls.Button btn_upload;
+    }
+}

@@ -1,0 +1,87 @@
+using System;
+using System.Linq;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using Common;
+using System.Data;
+using System.Data.SqlClient;
+using Lib.Helper;
+using Lib.Reflection;
+
+
+namespace profile.profile
+{
+    public partial class jl_list : System.Web.UI.Page
+    {
+        protected void Page_Load(object sender, EventArgs e)
+        {
+
+        }
+        protected void Page_PreRender(object sender, EventArgs e)
+        {
+
+            Bind();
+        }
+
+        protected void btnDel_Click(object sender, EventArgs e)
+        {
+            string ids = Request["hf_ids"];
+            if (!string.IsNullOrEmpty(ids))
+            {
+                DBHelper.Instance.ExeNonquery(" delete from hr_jl_database    where id in ( " + ToIdList(ids) + " ); ");
+                Bind();
+            }
+        }
+
+        protected void btn_search_Click(object sender, EventArgs e)
+        {
+            Bind();
+        }
+
+        public void Bind()
+        {
+
+
+            string sql = " select docid,  id,opusername,jianlisource, adddate, filename, note from  hr_jl_database  where isdelete=0 ";
+            if (txt_title.Text != "")
+            {
+                sql += " and filename like'%" + txt_title.Text.Replace("'", "''") + "%' ";
+            }
+            if (txt_from.Text != "")
+            {
+                sql += " and adddate>='" + txt_from.Text.Replace("'", "''") + "'";
+            }
+            if (txt_to.Text != "")
+            {
+                sql += "  and adddate<'" + DateTime.Parse(txt_to.Text).AddDays(1) + "'";
+            }
+
+            sql += " order by id desc ";
+            DataSet ds = DBHelper.Instance.ExeDataSet(sql);
+
+            ListView1.DataSource = ds;
+            ListView1.DataBind();
+        }
+
+        /// <summary>
+        /// 删除简历
+        /// </summary>
+        protected void btn_del_Click(object sender, EventArgs e)
+
+        {
+            string ids = Request["theids"];
+            ids += "-1";
+            DBHelper.Instance.ExeNonquery("delete from hr_jl_database where id in (" + ToIdList(ids) + ");");
+            ListView1.DataBind();
+
+        }
+
+        private static string ToIdList(string ids)
+        {
+            var parts = ids.Split(',').Select(s => s.Trim()).Where(s => { int n; return int.TryParse(s, out n); }).ToArray();
+            return parts.Length > 0 ? string.Join(",", parts) : "-1";
+        }
+
+    }
+}

@@ -1,0 +1,3 @@
+using System;
+
+public delegate void MonthChangedEventHandler(object sender, EventArgs e);

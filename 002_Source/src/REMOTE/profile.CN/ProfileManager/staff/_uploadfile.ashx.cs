@@ -1,0 +1,46 @@
+using System;
+using System.Web;
+using System.Web.Security;
+using System.Web.UI;
+using System.Web.UI.HtmlControls;
+using System.Web.UI.WebControls;
+using System.Web.UI.WebControls.WebParts;
+
+namespace profile.profile
+{
+    /// <summary>
+    /// _uploadfile 的摘要说明
+    /// </summary>
+    public class _uploadfile : IHttpHandler
+    {
+
+        public void ProcessRequest(HttpContext context)
+        {
+            context.Response.ContentType = "text/plain";
+            context.Response.ContentEncoding = System.Text.Encoding.UTF8;
+            
+            SaveFile("~/uploads/staff/");
+           
+        }
+
+        private void SaveFile(string vPath = "~/uploads/staff/")
+        {
+            string fileName = DateTime.Now.ToString("yyyyMMddHHmmss") + ".jpg";
+            string PathUrl = HttpContext.Current.Server.MapPath(vPath);
+
+            if (!System.IO.Directory.Exists(PathUrl))
+                System.IO.Directory.CreateDirectory(PathUrl);
+
+            HttpFileCollection filesCollection = HttpContext.Current.Request.Files;
+            string saveFilePath = PathUrl + fileName;
+            filesCollection[0].SaveAs(saveFilePath);
+
+            //输出jsonrpc
+            string jsonrpc = "{\"jsonrpc\" : \"2.0\", \"result\" : null, \"id\" : \"" + fileName + "\"}";
+            HttpContext.Current.Response.Write(jsonrpc);
+
+        }
+
+        public bool IsReusable { get { return false; } }
+    }
+}
