@@ -81,9 +81,9 @@ namespace Setup.Code
             {
                 string path = "";
                 if (isSqlExpress)
-                    path = Common.AppName + "\\app_data\\MSSQLEXPRESS.BAT";
+                    path = Path.Combine(Common.AppName, "app_data", "MSSQLEXPRESS.BAT");
                 else
-                    path = Common.AppName + "\\app_data\\MSSQL.BAT";
+                    path = Path.Combine(Common.AppName, "app_data", "MSSQL.BAT");
                
                 Process process = new Process();
                 process.StartInfo.UseShellExecute = false;

@@ -167,7 +167,7 @@ namespace Setup
         }
         public static string SqlScript
         {
-            get { return AppName + "\\app_data\\" + AppName+".sql"; }
+            get { return Path.Combine(AppName, "app_data", AppName + ".sql"); }
         }
 
 

@@ -269,7 +269,7 @@ end
         {
             DBHelper.Instance.ExeNonquery("delete from hr_dept where id=@id", new System.Data.SqlClient.SqlParameter[] {
                 new System.Data.SqlClient.SqlParameter("@id", treeid)});
-            this.Page.RegisterStartupScript("pop", "<script>alert('操作成功');parent.location.href='staff_dept_list.aspx';</script>");
+            this.Page.RegisterStartupScript("pop", "<script>alert('操作成功');parent.location.href='dept_list.aspx';</script>");
 
 
         }
