@@ -14,4 +14,8 @@ export WEBROOT="$RUN_DIR/site/profile"
 trap '"$top/start.sh" stop' EXIT
 "$top/start.sh"
 export PROFILE_URL="http://127.0.0.1:$PORT/profile/"
-dotnet test tests/tests.csproj --no-build
+set +e
+dotnet test tests/tests.csproj --no-build 2>&1 | tee "$RUN_DIR/test.log"
+status=${PIPESTATUS[0]}
+sed -n 's/.*Failed: *\([0-9]*\), Passed: *\([0-9]*\).*/\2 passed, \1 failed/p' "$RUN_DIR/test.log"
+exit $status
