@@ -25,7 +25,7 @@ public class Site
     {
         var site = new Site();
         site.Get("login.aspx");
-        site.Post(new Dictionary<string, string> { { "txt_username", user }, { "txt_password", password }, { "btn_login", "登录" } });
+        site.Post(new Dictionary<string, string> { { "username", user }, { "password", password }, { "btn_login", "登录" } });
         return site;
     }
 
