@@ -1,0 +1,44 @@
+using System;
+using System.Collections.Generic;
+using System.Text.RegularExpressions;
+using Xunit;
+
+/// <summary>Test data made through the site's own pages.</summary>
+public static class Make
+{
+    static int counter;
+
+    /// <summary>A name no other test uses.</summary>
+    public static string Unique(string prefix)
+    {
+        return prefix + DateTime.Now.ToString("HHmmssfff") + System.Threading.Interlocked.Increment(ref counter);
+    }
+
+    /// <summary>Adds a department through dept_addedit.aspx; returns its id.</summary>
+    public static string Dept(Site site, string name, string parentId = "0")
+    {
+        site.Get("profile/dept_addedit.aspx");
+        site.Post(new Dictionary<string, string> { { "txt_deptname", name }, { "ddl_parentname", parentId }, { "txt_orderid", "1" }, { "add", "添加" } });
+        Assert.Contains("操作成功", site.Html);
+        return DeptId(site, name);
+    }
+
+    public static string DeptId(Site site, string name)
+    {
+        var m = Regex.Match(site.Get("profile/dept_list.aspx"), "treeid=(\\d+)\" target=\"ifr_dept\">" + name + "<");
+        Assert.True(m.Success, "department " + name + " not listed");
+        return m.Groups[1].Value;
+    }
+
+    /// <summary>Adds a staff record through staff_staff_addeditprofile.aspx; returns its staffid.</summary>
+    public static string Staff(Site site, string name, string deptId, Dictionary<string, string> fields = null)
+    {
+        site.Get("profile/staff_staff_addeditprofile.aspx");
+        var values = new Dictionary<string, string> { { "displayname", name }, { "ddl_deptid", deptId }, { "add", "保存" } };
+        if (fields != null) foreach (var f in fields) values[f.Key] = f.Value;
+        site.Post(values);
+        var m = Regex.Match(site.Html, "staff_staff_addeditprofile.aspx\\?staffid=(\\d+)");
+        Assert.True(m.Success, "staff " + name + " not added");
+        return m.Groups[1].Value;
+    }
+}
