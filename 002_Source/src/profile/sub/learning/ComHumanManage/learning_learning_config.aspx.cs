@@ -38,6 +38,7 @@ namespace profile.profile
 
                 int y = DateTime.Now.Year;
                 int m = DateTime.Now.Month;
+                if (Request.QueryString["dt"] != null) { DateTime dt = DateTime.Parse(Request.QueryString["dt"]); y = dt.Year; m = dt.Month; }
                 ViewState["month"] = m;
 
                 setCurrentMonth(m);
