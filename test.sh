@@ -5,7 +5,7 @@ set -e
 top=$(cd "$(dirname "$0")" && pwd)
 cd "$top"
 dotnet build profile.slnx -v q -nologo
-export RUN_DIR="$top/.run/test" PORT=${TEST_PORT:-8081} SQLPORT=${TEST_SQLPORT:-14331} FCGIPORT=${TEST_FCGIPORT:-9001}
+export RUN_DIR="${TEST_RUN_DIR:-$top/.run/test}" PORT=${TEST_PORT:-8081} SQLPORT=${TEST_SQLPORT:-14331} FCGIPORT=${TEST_FCGIPORT:-9001}
 "$top/start.sh" stop
 rm -rf "$RUN_DIR"
 mkdir -p "$RUN_DIR/site"

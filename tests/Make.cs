@@ -1,5 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Data.SqlClient;
+using System.IO;
+using System.Xml;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -40,5 +43,19 @@ public static class Make
         var m = Regex.Match(site.Html, "staff_staff_addeditprofile.aspx\\?staffid=(\\d+)");
         Assert.True(m.Success, "staff " + name + " not added");
         return m.Groups[1].Value;
+    }
+
+    /// <summary>Runs sql through the site's own connection string (web.config under WEBROOT): for the rows
+    /// that no page writes (contracts, courses, sessions, attendance, images). Returns the first value.</summary>
+    public static object Sql(string sql)
+    {
+        string root = Environment.GetEnvironmentVariable("WEBROOT") ?? Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../002_Source/profile");
+        var config = new XmlDocument();
+        config.Load(Path.Combine(root, "web.config"));
+        using (var con = new SqlConnection(config.SelectSingleNode("//connectionStrings/add[@name='connectionstring']/@connectionString").Value))
+        {
+            con.Open();
+            return new SqlCommand(sql, con).ExecuteScalar();
+        }
     }
 }

@@ -6,9 +6,9 @@
 <asp:TextBox ID="txt_dept_key" runat="server" ClientIDMode="Static" Text="0" style="display:none" />
 <a href="#" onclick="window.open('_pop_dept_select.aspx','dept','width=400,height=500');return false;">选择部门</a>
 <a href="#" onclick="txt_dept_key.value='0';txt_dept_name.value='';return false;">全部</a>
-职务 <asp:DropDownList ID="ddl_title" runat="server" AppendDataBoundItems="true" EnableViewState="false" SelectedValue='<%# Request.Form[ddl_title.UniqueID] %>'><asp:ListItem Value="">--</asp:ListItem></asp:DropDownList>
-职称 <asp:DropDownList ID="ddl_position" runat="server" AppendDataBoundItems="true" EnableViewState="false" SelectedValue='<%# Request.Form[ddl_position.UniqueID] %>'><asp:ListItem Value="">--</asp:ListItem></asp:DropDownList>
-学历 <asp:DropDownList ID="ddl_study" runat="server" AppendDataBoundItems="true" EnableViewState="false" SelectedValue='<%# Request.Form[ddl_study.UniqueID] %>'><asp:ListItem Value="">--</asp:ListItem></asp:DropDownList>
+职务 <asp:DropDownList ID="ddl_title" runat="server" AppendDataBoundItems="true"><asp:ListItem Value="">--</asp:ListItem></asp:DropDownList>
+职称 <asp:DropDownList ID="ddl_position" runat="server" AppendDataBoundItems="true"><asp:ListItem Value="">--</asp:ListItem></asp:DropDownList>
+学历 <asp:DropDownList ID="ddl_study" runat="server" AppendDataBoundItems="true"><asp:ListItem Value="">--</asp:ListItem></asp:DropDownList>
 状态 <asp:DropDownList ID="ddl_status" runat="server"><asp:ListItem Value="">--</asp:ListItem><asp:ListItem Selected="True">在职</asp:ListItem><asp:ListItem>离职</asp:ListItem></asp:DropDownList>
 <asp:Button ID="btn_search" runat="server" Text="统计" /></div>
 <asp:GridView ID="gv_prop" runat="server" DataSourceID="ds_prop" AutoGenerateColumns="false" EmptyDataText="没有数据"><Columns><asp:BoundField DataField="prop" HeaderText="用工性质" /><asp:BoundField DataField="c" HeaderText="人数" /></Columns></asp:GridView>

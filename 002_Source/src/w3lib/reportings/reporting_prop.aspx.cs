@@ -19,6 +19,7 @@ namespace profile.profile
 
         protected void Page_Load(object sender, EventArgs e)
         {
+            if (this.IsPostBack) return;
             ddl_study.DataSource = Hrconfighelper.GetHrConfigByType("study");
             ddl_study.DataTextField = "name";
             ddl_study.DataBind();
