@@ -28,15 +28,13 @@ namespace SqlServerStandIn
             SqliteFunction.RegisterFunction(typeof(TsqlFunction));
             dbs[M] = M;
             foreach (string s in new[] {
-                "CREATE TABLE IF NOT EXISTS sys_logins(name tsql_sysname PRIMARY KEY COLLATE NOCASE, password tsql_nvarchar(128), sysadmin tsql_bit DEFAULT 0, createdate tsql_datetime DEFAULT (" + Rw.Now + "))",
-                "CREATE TABLE IF NOT EXISTS sys_databases(name tsql_sysname PRIMARY KEY COLLATE NOCASE, crdate tsql_datetime DEFAULT (" + Rw.Now + "))",
-                "CREATE TABLE IF NOT EXISTS sys_users(db tsql_sysname COLLATE NOCASE, name tsql_sysname COLLATE NOCASE, login tsql_sysname COLLATE NOCASE, PRIMARY KEY (db, name))",
-                "CREATE TABLE IF NOT EXISTS sys_roles(db tsql_sysname COLLATE NOCASE, role tsql_sysname COLLATE NOCASE, member tsql_sysname COLLATE NOCASE, PRIMARY KEY (db, role, member))",
-                "CREATE VIEW IF NOT EXISTS syslogins AS SELECT name AS loginname, name, createdate, sysadmin, 'master' AS dbname FROM sys_logins",
-                "CREATE VIEW IF NOT EXISTS sysdatabases AS SELECT name, rowid AS dbid, crdate FROM sys_databases",
+                "CREATE TABLE IF NOT EXISTS sys_logins(name tsql_sysname PRIMARY KEY COLLATE NOCASE, password tsql_nvarchar(128), createdate tsql_datetime DEFAULT (" + Rw.Now + "))",
+                "CREATE TABLE IF NOT EXISTS sys_databases(name tsql_sysname PRIMARY KEY COLLATE NOCASE)",
+                "CREATE TABLE IF NOT EXISTS sys_users(db tsql_sysname COLLATE NOCASE, name tsql_sysname COLLATE NOCASE, login tsql_sysname COLLATE NOCASE, role tsql_sysname, PRIMARY KEY (db, name))",
+                "CREATE VIEW IF NOT EXISTS syslogins AS SELECT name AS loginname, name, createdate, 'master' AS dbname FROM sys_logins",
                 "INSERT OR IGNORE INTO sys_databases(name) VALUES ('master')" })
                 Run(M, s);
-            Run(M, "INSERT OR REPLACE INTO sys_logins(name, password, sysadmin) VALUES (@a0, @a1, 1)", admin, Hash(adminPassword ?? ""));
+            Run(M, "INSERT OR REPLACE INTO sys_logins(name, password) VALUES (@a0, @a1)", admin, Hash(adminPassword ?? ""));
             foreach (var r in Rows(M, "SELECT name FROM sys_databases")) dbs[(string)r[0]] = (string)r[0];
         }
 
@@ -61,10 +59,7 @@ namespace SqlServerStandIn
             using (var h = SHA256.Create()) return BitConverter.ToString(h.ComputeHash(Encoding.UTF8.GetBytes(pw))).Replace("-", "");
         }
         internal string DbName(string n) { string r; return n != null && dbs.TryGetValue(n, out r) ? r : null; }
-        internal bool IsAdmin(string login)
-        {
-            return string.Equals(login, admin, StringComparison.OrdinalIgnoreCase) || Rows(M, "SELECT 1 FROM sys_logins WHERE name = @a0 AND sysadmin = 1", login ?? "").Count > 0;
-        }
+        internal bool IsAdmin(string login) { return string.Equals(login, admin, StringComparison.OrdinalIgnoreCase); }
         internal bool HasAccess(string login, string db)
         {
             return db.Equals(M, StringComparison.OrdinalIgnoreCase) || IsAdmin(login) || Rows(M, "SELECT 1 FROM sys_users WHERE db = @a0 AND login = @a1", db, login ?? "").Count > 0;
@@ -122,7 +117,8 @@ namespace SqlServerStandIn
             if (conns.TryGetValue(db, out c)) { c.Close(); c.Dispose(); conns.Remove(db); }
             dbs.Remove(db);
             DeleteFiles(db);
-            foreach (string t in new[] { "sys_databases WHERE name", "sys_users WHERE db", "sys_roles WHERE db" }) Run(M, "DELETE FROM " + t + " = @a0", db);
+            Run(M, "DELETE FROM sys_databases WHERE name = @a0", db);
+            Run(M, "DELETE FROM sys_users WHERE db = @a0", db);
             SchemaChanged();
         }
         void DeleteFiles(string db) { foreach (string x in new[] { "", "-wal", "-shm", "-journal" }) File.Delete(FileOf(db) + x); }
@@ -183,7 +179,7 @@ namespace SqlServerStandIn
                     foreach (var kv in parameters) v[At(kv.Key)] = new Var { Type = Fn.SqlType(kv.Value), Val = kv.Value ?? DBNull.Value };
                 var results = new List<StatementResult>();
                 try { Batch(sql ?? "", v, results); }
-                catch (SqliteException x) { throw Fn.Map(x); }
+                catch (Exception x) when (!(x is SqlFailure)) { throw x is SqliteException ? Fn.Map(x) : new SqlFailure(x.Message); }
                 finally
                 {
                     if (parameters != null)
@@ -208,7 +204,7 @@ namespace SqlServerStandIn
         }
 
         // ---- statements: where they end, and control flow
-        static readonly HashSet<string> Starts = new HashSet<string>("SELECT INSERT UPDATE DELETE DECLARE SET IF ELSE BEGIN END EXEC EXECUTE USE CREATE ALTER DROP WHILE RETURN PRINT TRUNCATE COMMIT ROLLBACK SAVE GRANT".Split(' '));
+        static readonly HashSet<string> Starts = new HashSet<string>("SELECT INSERT UPDATE DELETE DECLARE SET IF ELSE BEGIN END EXEC EXECUTE USE CREATE ALTER DROP WHILE RETURN COMMIT ROLLBACK SAVE".Split(' '));
 
         St Parse(ref int i)
         {
@@ -247,8 +243,7 @@ namespace SqlServerStandIn
         /// <summary>The end of the statement of the given kind that continues at i: a ';', or a keyword that starts a statement.</summary>
         int Scan(int i, string kind)
         {
-            if ((kind == "CREATE" || kind == "ALTER") && new[] { "VIEW", "PROC", "PROCEDURE", "FUNCTION", "TRIGGER" }.Contains(P.U(i)))
-            { while (!P.End(i)) i++; return i; }   // the rest of the batch
+            if (kind == "CREATE" && P.U(i) == "VIEW") { while (!P.End(i)) i++; return i; }   // the rest of the batch
             bool values = false, set = false, sel = false;
             for (; !P.End(i); i = P.Skip(i))
             {
@@ -258,7 +253,7 @@ namespace SqlServerStandIn
                 if (!Starts.Contains(u)) continue;
                 if (u == "SELECT" && (p == "UNION" || p == "ALL" || p == "EXCEPT" || p == "INTERSECT" || (kind == "INSERT" && !values && !sel))) { sel = true; continue; }
                 if (u == "SET" && ((kind == "UPDATE" && !set) || kind == "ALTER")) { set = true; continue; }
-                if ((u == "ROLLBACK" && p == "WITH") || (u == "IF" && kind == "DROP") || ((u == "DELETE" || u == "UPDATE") && p == "ON")) continue;
+                if (u == "ROLLBACK" && p == "WITH") continue;
                 return i;
             }
             return i;
@@ -288,22 +283,14 @@ namespace SqlServerStandIn
                 case "CREATE": Create(s + 1, e); break;
                 case "ALTER": Alter(s + 1, e); break;
                 case "DROP": Drop(s + 1, e); break;
-                case "TRUNCATE":
-                    {
-                        var r = New(); int i = s + 2; r.Name(ref i);
-                        NonQuery("DELETE FROM " + Rw.Q(r.Last), r);
-                        try { NonQuery("DELETE FROM sqlite_sequence WHERE name = " + Rw.Lit(r.Last), r); } catch (SqlFailure) { }
-                        break;
-                    }
                 case "RETURN": stop = true; break;
-                case "PRINT": case "BEGIN": case "COMMIT": case "ROLLBACK": case "SAVE": case "GRANT": break;   // transactions: each statement commits
+                case "BEGIN": case "COMMIT": case "ROLLBACK": case "SAVE": break;   // transactions: each statement commits at once
                 default: throw Rw.Syntax(P.T(s));
             }
         }
 
         // ---- running rewritten SQL
         Rw New() { return new Rw(tk, this); }
-        Rw Same(Rw r) { var x = New(); x.Route = r.Route; return x; }
         internal Var Var(string name)
         {
             Var v;
@@ -314,10 +301,7 @@ namespace SqlServerStandIn
 
         SqliteCommand Cmd(string sql, Rw r)
         {
-            string db = r.Route ?? Database;
-            if (r.Route != null && E.DbName(db) != null && !E.HasAccess(Login, E.DbName(db)))
-                throw new SqlFailure("The server principal \"" + Login + "\" is not able to access the database \"" + db + "\" under the current security context.", 916);
-            var c = new SqliteCommand(sql, E.Conn(db));
+            var c = new SqliteCommand(sql, E.Conn(Database));
             foreach (var p in r.Ps) c.Parameters.Add(new SqliteParameter(p.Key, p.Value));
             return c;
         }
@@ -402,11 +386,11 @@ namespace SqlServerStandIn
             return t ?? typeof(string);
         }
 
-        // values written to date, bit and integer columns are converted as T-SQL converts them
+        // values written to date, bit, integer and decimal columns are converted as T-SQL converts them
         static string Wrap(string sql, string type)
         {
             char f = Fn.Fam(type);
-            return f == 'd' || f == 'b' || f == 'i' ? "tsql('convert'," + Rw.Lit(type) + "," + sql + ",NULL)" : sql;
+            return f == 'd' || f == 'b' || f == 'i' || f == 'm' ? "tsql('convert'," + Rw.Lit(type) + "," + sql + ",NULL)" : sql;
         }
         static string TypeOf(List<KeyValuePair<string, string>> info, string col)
         {
@@ -415,7 +399,7 @@ namespace SqlServerStandIn
         }
         List<KeyValuePair<string, string>> Info(Rw r)
         {
-            var info = E.Cols(r.Route ?? Database, r.Last);
+            var info = E.Cols(Database, r.Last);
             if (info.Count == 0) throw new SqlFailure("Invalid object name '" + r.Last + "'.", 208);
             return info;
         }
@@ -449,10 +433,9 @@ namespace SqlServerStandIn
                 body = "VALUES " + string.Join(",", rows);
             }
             else if (r.U(i) == "SELECT") body = r.Seq(i, e);
-            else if (r.U(i) == "DEFAULT" && r.U(i + 1) == "VALUES") { head = "INSERT INTO " + Rw.Q(t) + " "; body = "DEFAULT VALUES"; }
             else throw Rw.Syntax(r.T(i));
             int n = NonQuery(head + body, r);
-            if (n > 0 && info.Any(x => x.Value == "INTEGER")) LastId = Scalar("SELECT last_insert_rowid()", Same(r));
+            if (n > 0 && info.Any(x => x.Value == "INTEGER")) LastId = Scalar("SELECT last_insert_rowid()", New());
             Done(n);
         }
 
@@ -481,7 +464,8 @@ namespace SqlServerStandIn
             int i = s + 1;
             if (r.U(i) == "FROM") i++;
             r.Name(ref i);
-            Done(NonQuery("DELETE FROM " + Rw.Q(r.Last) + " " + r.Seq(i, e), r));
+            string t = r.Last;
+            Done(NonQuery("DELETE FROM " + Rw.Q(t) + " " + r.Seq(i, e), r));
         }
 
         // ---- variables
@@ -494,7 +478,6 @@ namespace SqlServerStandIn
                 var t = P.T(i);
                 if (t.K != K.Var) throw Rw.Syntax(t);
                 if (P.U(++i) == "AS") i++;
-                if (P.U(i) == "TABLE" || P.U(i) == "CURSOR") throw new SqlFailure("DECLARE ... " + P.U(i) + " is not supported by this stand-in for SQL Server.", 50000);
                 int ts = i++;
                 if (P.Op(i, "(")) i = P.Match(i) + 1;
                 var v = new Var { Type = P.Text(ts, i), Val = DBNull.Value };
@@ -510,17 +493,8 @@ namespace SqlServerStandIn
             var t = P.T(i);
             if (t.K != K.Var) return;   // SET NOCOUNT, IDENTITY_INSERT (explicit ids just work), ANSI_NULLS, ...: nothing to do
             var v = Var(t.T);
-            string op = P.T(i + 1).T;
-            object val;
-            if (op == "=") val = Eval(i + 2, e);
-            else if (op.Length == 2 && op[1] == '=' && "+-*/%".IndexOf(op[0]) >= 0)
-            {
-                var r = New();
-                string x = r.Seq(i + 2, e), cur = r.VarRef(t.T, -1);
-                val = Scalar("SELECT " + (op[0] == '+' ? "tsql('add'," + cur + "," + x + ")" : "(" + cur + " " + op[0] + " (" + x + "))"), r);
-            }
-            else throw Rw.Syntax(P.T(i + 1));
-            v.Val = Fn.ToVar(val, v.Type);
+            if (!P.Op(i + 1, "=")) throw Rw.Syntax(P.T(i + 1));
+            v.Val = Fn.ToVar(Eval(i + 2, e), v.Type);
             RowCount = 1;
         }
 
@@ -533,7 +507,6 @@ namespace SqlServerStandIn
                 Batch(sql is DBNull ? "" : Fn.Str(sql), new Dictionary<string, Var>(StringComparer.OrdinalIgnoreCase), res);
                 return;
             }
-            if (P.T(i).K == K.Var && P.Op(i + 1, "=")) i += 2;
             string proc = P.T(i++).T;
             while (P.Op(i, ".")) { i++; if (!P.Op(i, ".")) proc = P.T(i++).T; }
             var args = P.Split(i, e).Select(g =>
@@ -549,10 +522,9 @@ namespace SqlServerStandIn
             {
                 case "sp_delete_database_backuphistory": break;
                 case "sp_grantdbaccess": GrantAccess(A(0), A(1) ?? A(0)); break;
-                case "sp_addrolemember":
-                    if (A(1) == null || !E.Exists("sys_users", "db = @a0 AND name = @a1", Database, A(1)))
+                case "sp_addrolemember":   // noted only: there are no permissions beyond access to the database
+                    if (E.Run(M, "UPDATE sys_users SET role = @a2 WHERE db = @a0 AND name = @a1", Database, A(1) ?? "", A(0)) == 0)
                         throw new SqlFailure("User or role '" + A(1) + "' does not exist in this database.", 15410);
-                    E.Run(M, "INSERT OR IGNORE INTO sys_roles(db, role, member) VALUES (@a0, @a1, @a2)", Database, A(0) ?? "", A(1));
                     break;
                 default: throw new SqlFailure("Could not find stored procedure '" + proc + "'.", 2812);
             }
@@ -582,8 +554,7 @@ namespace SqlServerStandIn
             switch (P.U(i))
             {
                 case "TABLE": CreateTable(i + 1); break;
-                case "VIEW": CreateView(i + 1, e, false); break;
-                case "UNIQUE": case "CLUSTERED": case "NONCLUSTERED": case "INDEX": CreateIndex(i, e); break;
+                case "VIEW": CreateView(i + 1, e); break;
                 case "DATABASE": NeedAdmin("CREATE DATABASE"); E.CreateDatabase(P.T(i + 1).T); break;
                 case "LOGIN":
                     {
@@ -593,7 +564,6 @@ namespace SqlServerStandIn
                         E.Run(M, "INSERT INTO sys_logins(name, password) VALUES (@a0, @a1)", name, Engine.Hash(Password(i + 2, e)));
                         break;
                     }
-                case "USER": { int k = P.FindKw(i + 2, e, "LOGIN"); GrantAccess(k < e ? P.T(k + 1).T : P.T(i + 1).T, P.T(i + 1).T); break; }
                 default: throw NotSupported("CREATE " + P.T(i).T);
             }
             E.SchemaChanged();
@@ -619,18 +589,6 @@ namespace SqlServerStandIn
                     if (!E.Exists("sys_logins", "name = @a0", name)) throw new SqlFailure("Cannot alter the login '" + name + "', because it does not exist or you do not have permission.", 15151);
                     if (P.FindKw(i + 2, e, "PASSWORD") < e) E.Run(M, "UPDATE sys_logins SET password = @a1 WHERE name = @a0", name, Engine.Hash(Password(i + 2, e)));
                     break;
-                case "VIEW": CreateView(i + 1, e, true); break;
-                case "TABLE":
-                    {
-                        var r = New(); int k = i + 1; r.Name(ref k);
-                        string head = "ALTER TABLE " + Rw.Q(r.Last);
-                        if (r.U(k) == "ADD" && !new[] { "CONSTRAINT", "PRIMARY", "UNIQUE", "FOREIGN", "CHECK" }.Contains(r.U(k + 1)))
-                            foreach (var g in r.Split(k + 1, e)) { string id = null; long sd = 1; NonQuery(head + " ADD COLUMN " + Column(r, g[0], g[1], true, ref id, ref sd), r); }
-                        else if (r.U(k) == "DROP" && r.U(k + 1) == "COLUMN")
-                            foreach (var g in r.Split(k + 2, e)) NonQuery(head + " DROP COLUMN " + Rw.Q(r.T(g[0]).T), r);
-                        else throw NotSupported("This form of ALTER TABLE");
-                        break;
-                    }
                 default: throw NotSupported("ALTER " + P.T(i).T);
             }
             E.SchemaChanged();
@@ -638,33 +596,14 @@ namespace SqlServerStandIn
 
         void Drop(int i, int e)
         {
-            string u = P.U(i++);
-            bool ifx = P.U(i) == "IF" && P.U(i + 1) == "EXISTS";
-            if (ifx) i += 2;
-            foreach (var g in P.Split(i, e))
+            string u = P.U(i);
+            foreach (var g in P.Split(i + 1, e))
             {
                 var r = New();
                 int k = g[0];
-                string name = P.T(k).T;
-                switch (u)
-                {
-                    case "DATABASE": NeedAdmin("DROP DATABASE"); if (!ifx || E.DbName(name) != null) E.DropDatabase(name); break;
-                    case "LOGIN":
-                        NeedAdmin("DROP LOGIN");
-                        if (E.Run(M, "DELETE FROM sys_logins WHERE name = @a0", name) == 0) throw new SqlFailure("Cannot drop the login '" + name + "', because it does not exist or you do not have permission.", 15151);
-                        E.Run(M, "DELETE FROM sys_users WHERE login = @a0", name);
-                        break;
-                    case "USER": E.Run(M, "DELETE FROM sys_users WHERE db = @a0 AND name = @a1", Database, name); break;
-                    case "TABLE": case "VIEW": r.Name(ref k); NonQuery("DROP " + u + (ifx ? " IF EXISTS " : " ") + Rw.Q(r.Last), r); break;
-                    case "INDEX":
-                        {
-                            int on = P.FindKw(g[0], g[1], "ON");
-                            string table = on < g[1] ? P.T(g[1] - 1).T : P.T(g[1] - 3).T, ix = on < g[1] ? name : P.T(g[1] - 1).T;
-                            NonQuery("DROP INDEX IF EXISTS " + Rw.Q(table + "_" + ix), r);
-                            break;
-                        }
-                    default: throw NotSupported("DROP " + P.T(i - 1).T);
-                }
+                if (u == "DATABASE") { NeedAdmin("DROP DATABASE"); E.DropDatabase(P.T(k).T); }
+                else if (u == "TABLE" || u == "VIEW") { r.Name(ref k); NonQuery("DROP " + u + " " + Rw.Q(r.Last), r); }
+                else throw NotSupported("DROP " + P.T(i).T);
             }
             E.SchemaChanged();
         }
@@ -678,7 +617,6 @@ namespace SqlServerStandIn
             var items = r.Split(i + 1, r.Match(i));
             bool hasIdent = items.Any(g => r.FindKw(g[0], g[1], "IDENTITY") < g[1]);
             string ident = null, pk = null;
-            long seed = 1;
             var defs = new List<string>();
             var extra = new List<string>();
             foreach (var g in items)
@@ -693,18 +631,17 @@ namespace SqlServerStandIn
                     string cols = string.Join(",", r.Split(p + 1, r.Match(p)).Select(x => Rw.Q(r.T(x[0]).T)));
                     if (u == "PRIMARY") pk = cols; else extra.Add("UNIQUE (" + cols + ")");
                 }
-                else if (u != "FOREIGN" && u != "CHECK" && u != "INDEX") defs.Add(Column(r, a, b, hasIdent, ref ident, ref seed));
+                else if (u != "FOREIGN" && u != "CHECK" && u != "INDEX") defs.Add(Column(r, a, b, hasIdent, ref ident));
             }
             if (pk != null && ident == null) extra.Insert(0, "PRIMARY KEY (" + pk + ")");
             else if (pk != null && !pk.Equals(Rw.Q(ident), OIC)) extra.Add("UNIQUE (" + pk + ")");
             NonQuery("CREATE TABLE " + Rw.Q(t) + " (" + string.Join(", ", defs.Concat(extra)) + ")", r);
-            if (ident != null && seed != 1) NonQuery("INSERT INTO sqlite_sequence(name, seq) VALUES (" + Rw.Lit(t) + ", " + (seed - 1) + ")", Same(r));
         }
 
         /// <summary>A column definition. The declared type is kept as tsql_&lt;T-SQL type&gt; (it tells the type of the
         /// column's values when read back, and SQLite derives the right affinity from it); IDENTITY becomes
         /// INTEGER PRIMARY KEY AUTOINCREMENT.</summary>
-        string Column(Rw r, int a, int b, bool hasIdent, ref string ident, ref long seed)
+        string Column(Rw r, int a, int b, bool hasIdent, ref string ident)
         {
             string name = r.T(a).T;
             int i = a + 1;
@@ -717,11 +654,7 @@ namespace SqlServerStandIn
             while (i < b)
             {
                 string u = r.U(i);
-                if (u == "IDENTITY")
-                {
-                    id = true;
-                    if (r.Op(++i, "(")) { int c = r.Match(i); var g = r.Split(i + 1, c); if (g.Count > 0) long.TryParse(r.Text(g[0]), out seed); i = c + 1; }
-                }
+                if (u == "IDENTITY") { id = true; if (r.Op(++i, "(")) i = r.Match(i) + 1; }
                 else if (u == "NOT" && r.U(i + 1) == "NULL") { nn = true; i += 2; }
                 else if (u == "CONSTRAINT" || u == "COLLATE") i += 2;
                 else if (u == "DEFAULT")
@@ -742,33 +675,17 @@ namespace SqlServerStandIn
                 + (pk ? (hasIdent ? " UNIQUE" : " PRIMARY KEY") : "") + (uq ? " UNIQUE" : "") + (Fn.Fam(type) == 's' ? " COLLATE NOCASE" : "");
         }
 
-        void CreateView(int i, int e, bool alter)
+        void CreateView(int i, int e)
         {
             var r = New();
             r.Name(ref i);
-            string v = r.Last, cols = "";
-            if (r.Op(i, "(")) { int c = r.Match(i); cols = "(" + string.Join(",", r.Split(i + 1, c).Select(g => Rw.Q(r.T(g[0]).T))) + ") "; i = c + 1; }
+            string v = r.Last;
             int k = r.FindKw(i, e, "AS");
             if (k >= e) throw Rw.Syntax(r.T(i));
             while (e > k && r.Op(e - 1, ";")) e--;
             string body = r.Seq(k + 1, e);
             if (r.Ps.Count > 0) throw new SqlFailure("A view cannot use variables or SCOPE_IDENTITY().", 50000);
-            if (alter) NonQuery("DROP VIEW IF EXISTS " + Rw.Q(v), Same(r));
-            NonQuery("CREATE VIEW " + Rw.Q(v) + " " + cols + "AS " + body, r);
-        }
-
-        void CreateIndex(int i, int e)
-        {
-            var r = New();
-            bool uq = false;
-            for (; r.U(i) != "INDEX"; i++) { if (i >= e) throw Rw.Syntax(r.T(i)); if (r.U(i) == "UNIQUE") uq = true; }
-            string ix = r.T(++i).T;
-            if (r.U(++i) != "ON") throw Rw.Syntax(r.T(i));
-            i++;
-            r.Name(ref i);
-            if (!r.Op(i, "(")) throw Rw.Syntax(r.T(i));
-            string cols = string.Join(",", r.Split(i + 1, r.Match(i)).Select(g => Rw.Q(r.T(g[0]).T) + (r.U(g[1] - 1) == "DESC" ? " DESC" : "")));
-            NonQuery("CREATE " + (uq ? "UNIQUE " : "") + "INDEX " + Rw.Q(r.Last + "_" + ix) + " ON " + Rw.Q(r.Last) + " (" + cols + ")", r);
+            NonQuery("CREATE VIEW " + Rw.Q(v) + " AS " + body, r);
         }
     }
 }

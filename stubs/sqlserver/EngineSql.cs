@@ -10,14 +10,12 @@ using Mono.Data.Sqlite;
 
 namespace SqlServerStandIn
 {
-    enum K { Word, QId, Str, Num, Bin, Var, Op, End }
+    enum K { Word, QId, Str, Num, Var, Op, End }
 
     class Tok { public K K; public string T, U = ""; }
 
     static class Lexer
     {
-        static readonly string[] Ops2 = { "<=", ">=", "<>", "!=", "!<", "!>", "+=", "-=", "*=", "/=", "%=", "&=", "|=", "^=" };
-
         public static List<Tok> Lex(string s)
         {
             var r = new List<Tok>();
@@ -29,47 +27,27 @@ namespace SqlServerStandIn
                 char c = s[i], d = i + 1 < n ? s[i + 1] : '\0';
                 int st = i;
                 if (c == '-' && d == '-') { while (i < n && s[i] != '\n') i++; continue; }
-                if (c == '/' && d == '*')
-                {
-                    for (int depth = 0; i < n; )
-                        if (s[i] == '/' && i + 1 < n && s[i + 1] == '*') { depth++; i += 2; }
-                        else if (s[i] == '*' && i + 1 < n && s[i + 1] == '/') { i += 2; if (--depth == 0) break; }
-                        else i++;
-                    continue;
-                }
-                if (c == '\'' || ((c == 'N' || c == 'n') && d == '\''))
-                {
-                    i += c == '\'' ? 1 : 2;
-                    r.Add(new Tok { K = K.Str, T = Quoted(s, ref i, '\'') });
-                    continue;
-                }
+                if (c == '/' && d == '*') { int e = s.IndexOf("*/", i + 2); i = e < 0 ? n : e + 2; continue; }
+                if (c == '\'' || ((c == 'N' || c == 'n') && d == '\'')) { i += c == '\'' ? 1 : 2; r.Add(new Tok { K = K.Str, T = Quoted(s, ref i, '\'') }); continue; }
                 if (c == '[' || c == '"') { i++; r.Add(new Tok { K = K.QId, T = Quoted(s, ref i, c == '[' ? ']' : '"') }); continue; }
-                if (c == '0' && (d == 'x' || d == 'X'))
-                {
-                    i += 2; while (i < n && Uri.IsHexDigit(s[i])) i++;
-                    r.Add(new Tok { K = K.Bin, T = s.Substring(st + 2, i - st - 2) });
-                    continue;
-                }
                 if (char.IsDigit(c) || (c == '.' && char.IsDigit(d)))
                 {
                     while (i < n && (char.IsDigit(s[i]) || s[i] == '.')) i++;
-                    if (i + 1 < n && (s[i] == 'e' || s[i] == 'E') && (char.IsDigit(s[i + 1]) || (i + 2 < n && (s[i + 1] == '-' || s[i + 1] == '+') && char.IsDigit(s[i + 2]))))
-                    { i += 2; while (i < n && char.IsDigit(s[i])) i++; }
                     r.Add(new Tok { K = K.Num, T = s.Substring(st, i - st) });
-                    continue;
                 }
-                if (c == '@' || c == '_' || c == '#' || char.IsLetter(c))
+                else if (c == '@' || c == '_' || c == '#' || char.IsLetter(c))
                 {
-                    i++;
-                    while (i < n && (char.IsLetterOrDigit(s[i]) || "_@#$".IndexOf(s[i]) >= 0)) i++;
+                    for (i++; i < n && (char.IsLetterOrDigit(s[i]) || "_@#$".IndexOf(s[i]) >= 0); ) i++;
                     string w = s.Substring(st, i - st);
                     r.Add(new Tok { K = c == '@' ? K.Var : K.Word, T = w, U = w.ToUpperInvariant() });
-                    continue;
                 }
-                string two = i + 1 < n ? s.Substring(i, 2) : "";
-                if (Array.IndexOf(Ops2, two) >= 0) { r.Add(new Tok { K = K.Op, T = two }); i += 2; continue; }
-                r.Add(new Tok { K = K.Op, T = c.ToString() });
-                i++;
+                else
+                {
+                    string two = i + 1 < n ? s.Substring(i, 2) : "";
+                    bool op2 = two == "<=" || two == ">=" || two == "<>" || two == "!=";
+                    r.Add(new Tok { K = K.Op, T = op2 ? two : c.ToString() });
+                    i += op2 ? 2 : 1;
+                }
             }
             r.Add(new Tok { K = K.End, T = "" });
             return r;
@@ -78,17 +56,13 @@ namespace SqlServerStandIn
         static string Quoted(string s, ref int i, char q)
         {
             var sb = new StringBuilder();
-            while (true)
+            for (; i < s.Length; i++)
             {
-                if (i >= s.Length) throw new SqlFailure("Unclosed quotation mark after the character string '" + sb + "'.", 105);
-                if (s[i] == q)
-                {
-                    if (i + 1 < s.Length && s[i + 1] == q) { sb.Append(q); i += 2; continue; }
-                    i++;
-                    return sb.ToString();
-                }
-                sb.Append(s[i++]);
+                if (s[i] != q) sb.Append(s[i]);
+                else if (i + 1 < s.Length && s[i + 1] == q) sb.Append(s[++i]);
+                else { i++; return sb.ToString(); }
             }
+            throw new SqlFailure("Unclosed quotation mark after the character string '" + sb + "'.", 105);
         }
     }
 
@@ -99,43 +73,30 @@ namespace SqlServerStandIn
         public readonly List<Tok> tk;
         readonly Session S;
         public readonly List<KeyValuePair<string, object>> Ps = new List<KeyValuePair<string, object>>();
-        public string Route, Last;   // the database of a three-part name; the object name Name() read last
+        public string Last;   // the object name Name() read last
 
         public Rw(List<Tok> t, Session s) { tk = t; S = s; }
 
         static HashSet<string> Set(string s) { return new HashSet<string>(s.Split(' ')); }
         static readonly HashSet<string> Kw = Set("SELECT FROM WHERE AND OR NOT IN IS LIKE BETWEEN EXISTS AS ON JOIN INNER LEFT RIGHT OUTER FULL CROSS GROUP BY ORDER HAVING UNION ALL DISTINCT TOP ASC DESC INSERT INTO VALUES UPDATE SET DELETE WHEN THEN ELSE END CREATE TABLE VIEW DROP ALTER ADD PRIMARY KEY DEFAULT CONSTRAINT WITH OVER PARTITION ESCAPE COLLATE UNIQUE REFERENCES FOREIGN CHECK INDEX EXCEPT INTERSECT OFFSET ROWS FETCH PERCENT APPLY");
-        static readonly HashSet<string> LiteOnly = Set("ABORT ACTION AFTER ANALYZE ATTACH AUTOINCREMENT BEFORE CONFLICT DEFERRED DETACH EACH EXCLUSIVE EXPLAIN FAIL GLOB IGNORE IMMEDIATE INDEXED INITIALLY INSTEAD ISNULL LIMIT NOTNULL PLAN PRAGMA QUERY RAISE RECURSIVE REGEXP REINDEX RELEASE RENAME REPLACE ROW SAVEPOINT TEMP TEMPORARY VACUUM VIRTUAL WITHOUT");
-        static readonly HashSet<string> Hints = Set("NOLOCK READUNCOMMITTED ROWLOCK UPDLOCK HOLDLOCK READPAST TABLOCK TABLOCKX XLOCK PAGLOCK NOWAIT READCOMMITTED SERIALIZABLE");
-        static readonly string[] Cmp = { "=", "<", ">", "<=", ">=", "<>", "!=", "!<", "!>" };
+        static readonly string[] Cmp = { "=", "<", ">", "<=", ">=", "<>", "!=" };
         public const string Now = "strftime('%Y-%m-%d %H:%M:%S','now','localtime')";
 
         public Tok T(int i) { return i >= 0 && i < tk.Count ? tk[i] : tk[tk.Count - 1]; }
         public string U(int i) { var t = T(i); return t.K == K.Word ? t.U : ""; }
         public bool Op(int i, string o) { var t = T(i); return t.K == K.Op && t.T == o; }
         public bool End(int i) { return T(i).K == K.End; }
-        public static SqlFailure Syntax(Tok t)
-        {
-            return new SqlFailure(t.K == K.End ? "Incorrect syntax near the end of the batch." : "Incorrect syntax near '" + t.T + "'.", 102);
-        }
+        public static SqlFailure Syntax(Tok t) { return new SqlFailure("Incorrect syntax near " + (t.K == K.End ? "the end of the batch." : "'" + t.T + "'."), 102); }
 
         public int Match(int i)
         {
-            for (int d = 0; ; i++)
-            {
-                if (End(i)) throw new SqlFailure("Incorrect syntax: a '(' is not closed.", 102);
-                if (Op(i, "(")) d++;
-                else if (Op(i, ")") && --d == 0) return i;
-            }
+            for (int d = 0; !End(i); i++) if (Op(i, "(")) d++; else if (Op(i, ")") && --d == 0) return i;
+            throw new SqlFailure("Incorrect syntax: a '(' is not closed.", 102);
         }
         public int MatchCase(int i)
         {
-            for (int d = 0; ; i++)
-            {
-                if (End(i)) throw new SqlFailure("Incorrect syntax: CASE without END.", 102);
-                if (U(i) == "CASE") d++;
-                else if (U(i) == "END" && --d == 0) return i;
-            }
+            for (int d = 0; !End(i); i++) if (U(i) == "CASE") d++; else if (U(i) == "END" && --d == 0) return i;
+            throw new SqlFailure("Incorrect syntax: CASE without END.", 102);
         }
         public int Skip(int i) { return Op(i, "(") ? Match(i) + 1 : U(i) == "CASE" ? MatchCase(i) + 1 : i + 1; }
         public int Find(int s, int e, Func<int, bool> f) { for (int i = s; i < e; i = Skip(i)) if (f(i)) return i; return e; }
@@ -162,7 +123,7 @@ namespace SqlServerStandIn
 
         public static string Q(string id) { return "\"" + id.Replace("\"", "\"\"") + "\""; }
         public static string Lit(string s) { return "'" + s.Replace("'", "''") + "'"; }
-        static string Id(Tok t) { return t.K == K.QId || LiteOnly.Contains(t.U) || t.T.IndexOfAny("#$@".ToCharArray()) >= 0 ? Q(t.T) : t.T; }
+        static string Id(Tok t) { return t.K == K.QId ? Q(t.T) : t.T; }
         public string Bind(object v) { string n = "@p" + Ps.Count; Ps.Add(new KeyValuePair<string, object>(n, v ?? DBNull.Value)); return n; }
 
         bool IsOperand(int i)
@@ -170,7 +131,7 @@ namespace SqlServerStandIn
             var t = T(i);
             switch (t.K)
             {
-                case K.Str: case K.Num: case K.Bin: case K.Var: case K.QId: return true;
+                case K.Str: case K.Num: case K.Var: case K.QId: return true;
                 case K.Op: return t.T == "(" || t.T == "-" || t.T == "+" || t.T == "~";
                 case K.Word: return !Kw.Contains(t.U) || ((t.U == "LEFT" || t.U == "RIGHT") && Op(i + 1, "("));
             }
@@ -192,7 +153,6 @@ namespace SqlServerStandIn
                     if (U(i) == "PERCENT") { limit = null; i++; }
                     continue;
                 }
-                if (U(i) == "WITH" && Op(i + 1, "(") && Hints.Contains(U(i + 2))) { i = Match(i + 1) + 1; continue; }
                 string p = IsOperand(i) ? Add(ref i, e) : tk[i++].T;
                 if (sb.Length > 0) sb.Append(' ');
                 sb.Append(p);
@@ -234,7 +194,6 @@ namespace SqlServerStandIn
             switch (t.K)
             {
                 case K.Num: i++; return t.T;
-                case K.Bin: i++; return "X'" + (t.T.Length % 2 == 1 ? "0" : "") + t.T + "'";
                 case K.Str: i++; return Lit(DateCtx(i - 1) ? NormDate(t.T) : t.T);
                 case K.Var: i++; return VarRef(t.T, i - 1);
                 case K.Op:
@@ -244,11 +203,10 @@ namespace SqlServerStandIn
             }
             if (t.U == "CASE") { int c = MatchCase(i); string x = Seq(i + 1, c); i = c + 1; return "CASE " + x + " END"; }
             if (t.K == K.Word && Op(i + 1, "(")) return Func(ref i);
-            if (t.U == "CURRENT_TIMESTAMP") { i++; return Now; }
             return Name(ref i);
         }
 
-        /// <summary>A dotted name: drops the dbo schema, and notes the database of db.dbo.object in Route.</summary>
+        /// <summary>A dotted name, without its dbo schema (and the database, which must be the current one).</summary>
         public string Name(ref int i)
         {
             var p = new List<Tok> { tk[i++] };
@@ -259,11 +217,12 @@ namespace SqlServerStandIn
                 if (End(i)) break;
                 p.Add(tk[i++]);
             }
-            Func<Tok, bool> schema = x => x.U == "DBO" || x.U == "SYS" || (x.K == K.QId && (x.T.Equals("dbo", StringComparison.OrdinalIgnoreCase))) || x.T == "";
+            Func<Tok, bool> schema = x => x.T.Equals("dbo", StringComparison.OrdinalIgnoreCase) || x.T == "";
             if (p.Count >= 2 && schema(p[0])) p.RemoveAt(0);
             else if (p.Count >= 3 && schema(p[1]))
             {
-                if (!p[0].T.Equals(S.Database, StringComparison.OrdinalIgnoreCase)) Route = p[0].T;
+                if (!p[0].T.Equals(S.Database, StringComparison.OrdinalIgnoreCase))
+                    throw new SqlFailure("This stand-in for SQL Server reads objects of the current database only: USE [" + p[0].T + "] first.", 50000);
                 p.RemoveRange(0, 2);
             }
             Last = p[0].T;
@@ -275,15 +234,8 @@ namespace SqlServerStandIn
             string u = name.ToUpperInvariant();
             if (u.StartsWith("@@"))
             {
-                switch (u)
-                {
-                    case "@@IDENTITY": return Bind(S.LastId);
-                    case "@@ROWCOUNT": return Bind(S.RowCount);
-                    case "@@ERROR": case "@@TRANCOUNT": return "0";
-                    case "@@SPID": return "51";
-                    case "@@VERSION": return Bind("Microsoft SQL Server (stand-in on SQLite)");
-                    case "@@SERVERNAME": return Bind(Environment.MachineName);
-                }
+                if (u == "@@IDENTITY") return Bind(S.LastId);
+                if (u == "@@ROWCOUNT") return Bind(S.RowCount);
                 throw new SqlFailure("Must declare the scalar variable \"" + name + "\".", 137);
             }
             var v = S.Var(name);
@@ -329,15 +281,11 @@ namespace SqlServerStandIn
                 case "DATEDIFF": case "DATEADD": case "DATEPART": case "DATENAME":
                     all[0] = Lit(Text(a[0])); r = F(n.ToLowerInvariant(), all); break;
                 case "YEAR": case "MONTH": case "DAY": r = F("datepart", Lit(n), A(0)); break;
-                case "GETDATE": case "SYSDATETIME": r = Now; break;
-                case "GETUTCDATE": r = "strftime('%Y-%m-%d %H:%M:%S','now')"; break;
+                case "GETDATE": r = Now; break;
                 case "SCOPE_IDENTITY": r = Bind(S.LastId); break;
                 case "ISNULL": r = "ifnull(" + A(0) + "," + A(1) + ")"; break;
                 case "SUBSTRING": r = "substr(" + A(0) + "," + A(1) + "," + A(2) + ")"; break;
-                case "LEN": case "CHARINDEX": case "QUOTENAME": case "REPLACE": case "LEFT": case "RIGHT": case "NEWID": case "CONCAT": case "DATALENGTH":
-                    r = F(n.ToLowerInvariant(), all); break;
-                case "DB_NAME": r = Bind(S.Database); break;
-                case "SUSER_SNAME": case "SUSER_NAME": case "USER_NAME": r = Bind(S.Login); break;
+                case "LEN": case "CHARINDEX": case "QUOTENAME": case "REPLACE": r = F(n.ToLowerInvariant(), all); break;
                 default: r = raw + "(" + string.Join(",", all) + ")"; break;
             }
             if (U(i) == "OVER" && Op(i + 1, "(")) { int c2 = Match(i + 1); r += " OVER (" + Seq(i + 2, c2) + ")"; i = c2 + 1; }
@@ -393,7 +341,7 @@ namespace SqlServerStandIn
             if (b - a == 1)
             {
                 if (t.K == K.Str) return typeof(string);
-                if (t.K == K.Num) { long n; return t.T.Contains(".") ? typeof(decimal) : t.T.Contains("e") || t.T.Contains("E") ? typeof(double) : long.TryParse(t.T, out n) && n <= int.MaxValue ? typeof(int) : typeof(decimal); }
+                if (t.K == K.Num) { long n; return long.TryParse(t.T, out n) && n <= int.MaxValue ? typeof(int) : typeof(decimal); }
                 if (t.K == K.Var) return t.U == "@@IDENTITY" ? typeof(decimal) : t.U == "@@ROWCOUNT" ? typeof(int) : t.U.StartsWith("@@") ? null : Fn.Clr(S.Var(t.T).Type);
                 return null;
             }
@@ -404,12 +352,11 @@ namespace SqlServerStandIn
             if (k != b) return null;
             switch (t.U)
             {
-                case "COUNT": case "DATEDIFF": case "DATEPART": case "YEAR": case "MONTH": case "DAY": case "LEN": case "CHARINDEX": case "DATALENGTH": return typeof(int);
-                case "COUNT_BIG": case "ROW_NUMBER": case "RANK": case "DENSE_RANK": case "NTILE": return typeof(long);
-                case "GETDATE": case "GETUTCDATE": case "SYSDATETIME": case "DATEADD": return typeof(DateTime);
+                case "COUNT": case "DATEDIFF": case "DATEPART": case "YEAR": case "MONTH": case "DAY": case "LEN": case "CHARINDEX": return typeof(int);
+                case "ROW_NUMBER": case "RANK": case "DENSE_RANK": return typeof(long);
+                case "GETDATE": case "DATEADD": return typeof(DateTime);
                 case "SCOPE_IDENTITY": return typeof(decimal);
-                case "DATENAME": case "QUOTENAME": case "REPLACE": case "SUBSTRING": case "LTRIM": case "RTRIM": case "UPPER": case "LOWER":
-                case "LEFT": case "RIGHT": case "NEWID": case "CONCAT": case "DB_NAME": case "SUSER_SNAME": case "SUSER_NAME": case "USER_NAME": return typeof(string);
+                case "DATENAME": case "QUOTENAME": case "REPLACE": case "SUBSTRING": case "LTRIM": case "RTRIM": case "UPPER": case "LOWER": return typeof(string);
                 case "CAST": return Fn.Clr(Text(FindKw(a + 2, c, "AS") + 1, c));
                 case "CONVERT": return Fn.Clr(Text(Split(a + 2, c)[0]));
                 case "ISNULL": case "COALESCE": { var g = Split(a + 2, c); return g.Count > 0 ? Hint(g[0][0], g[0][1]) : null; }
@@ -451,38 +398,23 @@ namespace SqlServerStandIn
             return t.Substring(p + 1).TrimEnd(')', ' ').Split(',').Select(x => { int n; x = x.Trim(); return x.ToLowerInvariant() == "max" ? -1 : int.TryParse(x, out n) ? n : 0; }).ToArray();
         }
         /// <summary>i integer, b bit, f float, m decimal, d date, x binary, s text, ? unknown</summary>
+        const string Fams = " int:i integer:i smallint:i tinyint:i bigint:i bit:b float:f real:f decimal:m numeric:m money:m date:d datetime:d datetime2:d smalldatetime:d image:x varbinary:x binary:x";
         public static char Fam(string t)
         {
-            switch (Base(t))
-            {
-                case "int": case "integer": case "smallint": case "tinyint": case "bigint": return 'i';
-                case "bit": return 'b';
-                case "float": case "real": return 'f';
-                case "decimal": case "numeric": case "money": case "smallmoney": return 'm';
-                case "date": case "datetime": case "datetime2": case "smalldatetime": case "datetimeoffset": return 'd';
-                case "image": case "varbinary": case "binary": case "timestamp": case "rowversion": return 'x';
-                case "": return '?';
-            }
-            return 's';
+            string b = Base(t);
+            int k = Fams.IndexOf(" " + b + ":");
+            return b == "" ? '?' : k < 0 ? 's' : Fams[k + b.Length + 2];
         }
         public static Type Clr(string t)
         {
-            switch (Fam(t))
-            {
-                case 'i': return Base(t) == "bigint" ? typeof(long) : typeof(int);
-                case 'b': return typeof(bool);
-                case 'f': return typeof(double);
-                case 'm': return typeof(decimal);
-                case 'd': return typeof(DateTime);
-                case 'x': return typeof(byte[]);
-                case 's': return typeof(string);
-            }
-            return null;
+            char f = Fam(t);
+            return f == 'i' ? (Base(t) == "bigint" ? typeof(long) : typeof(int)) : f == 'b' ? typeof(bool) : f == 'f' ? typeof(double) : f == 'm' ? typeof(decimal)
+                : f == 'd' ? typeof(DateTime) : f == 'x' ? typeof(byte[]) : f == 's' ? typeof(string) : null;
         }
         /// <summary>The T-SQL type of a parameter value.</summary>
         public static string SqlType(object v)
         {
-            if (v is int || v is short || v is byte) return "int";
+            if (v is int || v is short) return "int";
             if (v is long) return "bigint";
             if (v is bool) return "bit";
             if (v is double || v is float) return "float";
@@ -543,8 +475,8 @@ namespace SqlServerStandIn
             throw new SqlFailure("Conversion failed when converting date and/or time from character string.", 241);
         }
 
-        static readonly Regex Ymd = new Regex(@"^(\d{4})[-/.](\d{1,2})[-/.](\d{1,2})(?:(?:\s+|T)(\d{1,2}):(\d{1,2})(?::(\d{1,2})(?:\.(\d{1,7}))?)?\s*([AaPp][Mm])?)?$");
-        static readonly Regex Mdy = new Regex(@"^(\d{1,2})[-/.](\d{1,2})[-/.](\d{4})(?:\s+(\d{1,2}):(\d{1,2})(?::(\d{1,2})(?:\.(\d{1,7}))?)?\s*([AaPp][Mm])?)?$");
+        static readonly Regex DateRe = new Regex(@"^(?:(?<y>\d{4})[-/.](?<m>\d{1,2})[-/.](?<d>\d{1,2})|(?<m>\d{1,2})[-/.](?<d>\d{1,2})[-/.](?<y>\d{4}))"
+            + @"(?:(?:\s+|T)(?<h>\d{1,2}):(?<n>\d{1,2})(?::(?<s>\d{1,2})(?:\.\d{1,7})?)?\s*(?<ap>[AaPp][Mm])?)?$");
         static readonly Regex CanonRe = new Regex(@"^\d{4}-\d{2}-\d{2} \d{2}:\d{2}:\d{2}$");
         public static bool IsCanon(string s) { return s != null && s.Length == 19 && CanonRe.IsMatch(s); }
         public static string Canon(DateTime d) { return d.ToString("yyyy-MM-dd HH:mm:ss", Inv); }
@@ -552,25 +484,17 @@ namespace SqlServerStandIn
         public static bool TryDate(string s, out DateTime d)
         {
             d = default(DateTime);
-            s = s.Trim();
-            var m = Ymd.Match(s);
-            int y, mo, dd;
-            if (m.Success) { y = I(m, 1); mo = I(m, 2); dd = I(m, 3); }
-            else
-            {
-                m = Mdy.Match(s);
-                if (!m.Success) return false;
-                y = I(m, 3); mo = I(m, 1); dd = I(m, 2);
-                if (mo > 12 && dd <= 12) { int t = mo; mo = dd; dd = t; }
-            }
-            int h = I(m, 4), mi = I(m, 5), se = I(m, 6);
-            string ap = m.Groups[8].Value.ToUpperInvariant();
+            var m = DateRe.Match(s.Trim());
+            if (!m.Success) return false;
+            int y = I(m, "y"), mo = I(m, "m"), dd = I(m, "d"), h = I(m, "h"), mi = I(m, "n"), se = I(m, "s");
+            if (mo > 12 && dd <= 12) { int t = mo; mo = dd; dd = t; }   // d/M/yyyy
+            string ap = m.Groups["ap"].Value.ToUpperInvariant();
             if (ap == "PM" && h < 12) h += 12; else if (ap == "AM" && h == 12) h = 0;
             if (y < 1 || mo < 1 || mo > 12 || dd < 1 || dd > DateTime.DaysInMonth(y, mo) || h > 23 || mi > 59 || se > 59) return false;
             d = new DateTime(y, mo, dd, h, mi, se);
             return true;
         }
-        static int I(Match m, int g) { return m.Groups[g].Success ? int.Parse(m.Groups[g].Value, Inv) : 0; }
+        static int I(Match m, string g) { return m.Groups[g].Success ? int.Parse(m.Groups[g].Value, Inv) : 0; }
 
         /// <summary>CONVERT / CAST (and the conversion of values written to typed columns and variables).
         /// defLen: the length of a character type given without one; fmt: format dates as CONVERT does.</summary>
@@ -603,11 +527,8 @@ namespace SqlServerStandIn
             return v;
         }
         static readonly Dictionary<int, string> Styles = new Dictionary<int, string> {
-            { 1, "MM/dd/yy" }, { 101, "MM/dd/yyyy" }, { 2, "yy.MM.dd" }, { 102, "yyyy.MM.dd" }, { 3, "dd/MM/yy" }, { 103, "dd/MM/yyyy" },
-            { 4, "dd.MM.yy" }, { 104, "dd.MM.yyyy" }, { 5, "dd-MM-yy" }, { 105, "dd-MM-yyyy" }, { 8, "HH:mm:ss" }, { 108, "HH:mm:ss" },
-            { 10, "MM-dd-yy" }, { 110, "MM-dd-yyyy" }, { 11, "yy/MM/dd" }, { 111, "yyyy/MM/dd" }, { 12, "yyMMdd" }, { 112, "yyyyMMdd" },
-            { 20, "yyyy-MM-dd HH:mm:ss" }, { 120, "yyyy-MM-dd HH:mm:ss" }, { 21, "yyyy-MM-dd HH:mm:ss.fff" }, { 121, "yyyy-MM-dd HH:mm:ss.fff" },
-            { 23, "yyyy-MM-dd" }, { 126, "yyyy-MM-ddTHH:mm:ss" } };
+            { 101, "MM/dd/yyyy" }, { 102, "yyyy.MM.dd" }, { 108, "HH:mm:ss" }, { 111, "yyyy/MM/dd" }, { 112, "yyyyMMdd" },
+            { 20, "yyyy-MM-dd HH:mm:ss" }, { 120, "yyyy-MM-dd HH:mm:ss" }, { 121, "yyyy-MM-dd HH:mm:ss.fff" }, { 23, "yyyy-MM-dd" } };
         static string FmtDate(DateTime d, object style)
         {
             string f;
@@ -667,8 +588,6 @@ namespace SqlServerStandIn
             {
                 case "add": return Add(A(1), A(2));
                 case "convert": return Conv(A(2), Str(A(1)), A(3), 30, true);
-                case "concat": return string.Concat(a.Skip(1).Select(x => x is DBNull ? "" : Str(x)));
-                case "newid": return Guid.NewGuid().ToString().ToUpperInvariant();
             }
             for (int k = 1; k < a.Length; k++) if (a[k] is DBNull) return DBNull.Value;
             switch (f)
@@ -682,7 +601,6 @@ namespace SqlServerStandIn
                         return p == "m" ? Inv.DateTimeFormat.GetMonthName(d.Month) : p == "dw" ? d.DayOfWeek.ToString() : DatePart(p, d).ToString(Inv);
                     }
                 case "len": return (long)Str(a[1]).TrimEnd(' ').Length;
-                case "datalength": return a[1] is byte[] ? ((byte[])a[1]).LongLength : a[1] is string ? Encoding.Unicode.GetByteCount((string)a[1]) : 8L;
                 case "charindex":
                     {
                         string n = Str(a[1]), h = Str(a[2]);
@@ -691,22 +609,14 @@ namespace SqlServerStandIn
                     }
                 case "quotename":
                     {
-                        string s = Str(a[1]), q = a.Length > 2 ? Str(a[2]) : "[";
-                        int i = "[]\"'()<>{}`".IndexOf(q.Length == 1 ? q[0] : '?');
-                        if (s.Length > 128 || i < 0) return DBNull.Value;
-                        string open = "[[\"'((<<{{`"[i].ToString(), close = "]]\"'))>>}}`"[i].ToString();
-                        return open + s.Replace(close, close + close) + close;
+                        string s = Str(a[1]), q = a.Length > 2 ? Str(a[2]) : "[", c = q == "[" || q == "]" ? "]" : q;
+                        if (s.Length > 128 || (c != "]" && c != "'" && c != "\"")) return DBNull.Value;
+                        return (c == "]" ? "[" : c) + s.Replace(c, c + c) + c;
                     }
                 case "replace":
                     {
                         string s = Str(a[1]), x = Str(a[2]);
                         return x == "" ? s : Regex.Replace(s, Regex.Escape(x), Str(a[3]).Replace("$", "$$"), RegexOptions.IgnoreCase);
-                    }
-                case "left": case "right":
-                    {
-                        string s = Str(a[1]);
-                        int n = (int)Math.Min(s.Length, Math.Max(0, Long(a[2], "int")));
-                        return f == "left" ? s.Substring(0, n) : s.Substring(s.Length - n);
                     }
             }
             throw new SqlFailure("'" + f + "' is not a recognized built-in function name.", 195);
@@ -719,7 +629,6 @@ namespace SqlServerStandIn
             if (sa && (b is long || b is double) && IsCanon((string)a)) return Canon(Date(a).AddDays(Convert.ToDouble(b)));
             if (sb && (a is long || a is double) && IsCanon((string)b)) return Canon(Date(b).AddDays(Convert.ToDouble(a)));
             if (sa || sb) return Str(a) + Str(b);
-            if (a is byte[] && b is byte[]) return ((byte[])a).Concat((byte[])b).ToArray();
             if (a is long && b is long) return (long)a + (long)b;
             return Dbl(a) + Dbl(b);
         }
