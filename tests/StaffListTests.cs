@@ -1,0 +1,61 @@
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Text;
+using Xunit;
+
+public class StaffListTests
+{
+    [Fact]
+    public void SearchByFiltersWithTotals()
+    {
+        var site = Site.SignedIn();
+        string dept = Make.Dept(site, Make.Unique("销售部"));
+        string a = Make.Unique("甲"), b = Make.Unique("乙"), c = Make.Unique("丙");
+        Make.Staff(site, a, dept, new Dictionary<string, string> { { "rbl_sex", "男" }, { "rbl_prop", "正式" }, { "rbl_status", "在职" } });
+        Make.Staff(site, b, dept, new Dictionary<string, string> { { "rbl_sex", "女" }, { "rbl_prop", "试用" }, { "rbl_status", "离职" } });
+        Make.Staff(site, c, dept, new Dictionary<string, string> { { "rbl_sex", "男" }, { "rbl_prop", "试用" }, { "rbl_status", "在职" } });
+
+        site.Get("profile/staff_staff_list.aspx");
+        string html = Search(site, new Dictionary<string, string> { { "txt_dept_key", dept } });
+        Assert.Contains(a, html); Assert.Contains(b, html); Assert.Contains(c, html);
+        Assert.Contains("共 3 人：正式 1，试用 2，实习 0", html);
+
+        html = Search(site, new Dictionary<string, string> { { "txt_displayname", a } });
+        Assert.Contains(a, html); Assert.DoesNotContain(b, html); Assert.DoesNotContain(c, html);
+        Assert.Contains("共 1 人：正式 1，试用 0", html);
+
+        html = Search(site, new Dictionary<string, string> { { "txt_displayname", "" }, { "ddl_sex", "女" } });
+        Assert.Contains(b, html); Assert.DoesNotContain(a, html); Assert.DoesNotContain(c, html);
+
+        html = Search(site, new Dictionary<string, string> { { "ddl_sex", "" }, { "ddl_status", "在职" } });
+        Assert.Contains(a, html); Assert.Contains(c, html); Assert.DoesNotContain(b, html);
+    }
+
+    [Fact]
+    public void ExportsTheFoundStaffToXlsx()
+    {
+        var site = Site.SignedIn();
+        string dept = Make.Dept(site, Make.Unique("采购部"));
+        string a = Make.Unique("丁"), b = Make.Unique("戊");
+        Make.Staff(site, a, dept);
+        Make.Staff(site, b, dept);
+        site.Get("profile/staff_staff_list.aspx");
+        site.Post(new Dictionary<string, string> { { "txt_dept_key", dept }, { "txt_displayname", a }, { "export", "导出" } });
+        Assert.Matches("/profile/temp/\\d+\\.xlsx$", site.Url);
+        byte[] xlsx = site.GetBytes(site.Url);
+        Assert.Equal("PK", Encoding.ASCII.GetString(xlsx, 0, 2));
+        var text = new StringBuilder();
+        using (var zip = new ZipArchive(new MemoryStream(xlsx)))
+            foreach (var entry in zip.Entries)
+                using (var reader = new StreamReader(entry.Open())) text.Append(reader.ReadToEnd());
+        Assert.Contains(a, text.ToString());
+        Assert.DoesNotContain(b, text.ToString());
+    }
+
+    static string Search(Site site, Dictionary<string, string> fields)
+    {
+        fields["search"] = "查询";
+        return site.Post(fields);
+    }
+}
