@@ -38,6 +38,7 @@ namespace profile.profile
             {
                 string filename1 = System.IO.Path.GetFileName(fu1.PostedFile.FileName);
                 string docid1 = Upload(fu1);
+                if (docid1 == "") return;
                 string sql1 = "insert into hr_jl_database (adddate,opusername,docid,note,filename,jianlisource) values (getdate(),'" + SqlText(opname) + "'," + docid1 + ",'" + SqlText(txt_filename1.Text) + "','" + SqlText(filename1) + "','" + SqlText(ddl_jlsource.SelectedItem.Text) + "');";
                 DBHelper.Instance.ExeNonquery(sql1);
             }
@@ -46,6 +47,7 @@ namespace profile.profile
             {
                 string filename2 = System.IO.Path.GetFileName(fu2.PostedFile.FileName);
                 string docid2 = Upload(fu2);
+                if (docid2 == "") return;
                 string sql2 = "insert into hr_jl_database (adddate,opusername,docid,note,filename,jianlisource) values (getdate(),'" + SqlText(opname) + "'," + docid2 + ",'" + SqlText(txt_filename2.Text) + "','" + SqlText(filename2) + "','" + SqlText(ddl_jlsource.SelectedItem.Text) + "');";
                 DBHelper.Instance.ExeNonquery(sql2);
             }

@@ -211,7 +211,7 @@ namespace profile.profile.ajax_profile_leavejoin
 
             string sql = "";
             sql = " select dept,COUNT(*) count, DATEDIFF(year,joinin,leavedate) as workyear, "
-            + " DATENAME(YEAR,leavedate) as year  from hr_profiles  where status='离职' and leavedate>'" + fromdate + "' and leavedate<='" + todate + "' group by dept,DATEDIFF(year,joinin,leavedate), DATENAME(YEAR,leavedate)   ";
+            + " DATENAME(YEAR,leavedate) as year  from hr_profiles  where status='离职' and leavedate>='" + fromdate + "' and leavedate<='" + todate + "' group by dept,DATEDIFF(year,joinin,leavedate), DATENAME(YEAR,leavedate)   ";
             DataTable dt = DBHelper.Instance.ExeDataSet(sql).Tables[0];
 
 
