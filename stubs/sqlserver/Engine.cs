@@ -148,7 +148,7 @@ namespace SqlServerStandIn
     }
 
     class Var { public string Type; public object Val; }
-    class St { public int Kind, S, E; public List<St> Body; public St Then, Else; }   // Kind: 0 statement, 1 BEGIN..END, 2 IF, 3 WHILE
+    class St { public int Kind, S, E; public List<St> Body; public St Then, Else; }   // Kind: 0 statement, 1 BEGIN..END, 2 IF
 
     public class Session : IDisposable
     {
@@ -162,7 +162,6 @@ namespace SqlServerStandIn
         List<StatementResult> res;
         List<Tok> tk;
         Rw P;
-        bool stop;
         const StringComparison OIC = StringComparison.OrdinalIgnoreCase;
         const string M = "master";
 
@@ -192,26 +191,26 @@ namespace SqlServerStandIn
 
         void Batch(string sql, Dictionary<string, Var> v, List<StatementResult> results)
         {
-            var save = Tuple.Create(tk, P, vars, res, stop);
+            var save = Tuple.Create(tk, P, vars, res);
             try
             {
-                tk = Lexer.Lex(sql); P = new Rw(tk, this); vars = v; res = results; stop = false;
+                tk = Lexer.Lex(sql); P = new Rw(tk, this); vars = v; res = results;
                 var list = new List<St>();
                 for (int i = 0; ; ) { var st = Parse(ref i); if (st == null) break; list.Add(st); }
                 foreach (var st in list) Run(st);
             }
-            finally { tk = save.Item1; P = save.Item2; vars = save.Item3; res = save.Item4; stop = save.Item5; }
+            finally { tk = save.Item1; P = save.Item2; vars = save.Item3; res = save.Item4; }
         }
 
         // ---- statements: where they end, and control flow
-        static readonly HashSet<string> Starts = new HashSet<string>("SELECT INSERT UPDATE DELETE DECLARE SET IF ELSE BEGIN END EXEC EXECUTE USE CREATE ALTER DROP WHILE RETURN COMMIT ROLLBACK SAVE".Split(' '));
+        static readonly HashSet<string> Starts = new HashSet<string>("SELECT INSERT UPDATE DELETE DECLARE SET IF ELSE BEGIN END EXEC EXECUTE USE CREATE ALTER DROP".Split(' '));
 
         St Parse(ref int i)
         {
             while (P.Op(i, ";")) i++;
             if (P.End(i)) return null;
             string u = P.U(i);
-            if (u == "BEGIN" && P.U(i + 1) != "TRAN" && P.U(i + 1) != "TRANSACTION")
+            if (u == "BEGIN")
             {
                 var b = new St { Kind = 1, Body = new List<St>() };
                 for (i++; ; )
@@ -222,16 +221,16 @@ namespace SqlServerStandIn
                     b.Body.Add(Parse(ref i));
                 }
             }
-            if (u == "IF" || u == "WHILE")
+            if (u == "IF")
             {
                 int cs = i + 1, ce = Scan(cs, "");
                 if (ce == cs) throw Rw.Syntax(P.T(cs));
                 i = ce;
-                var st = new St { Kind = u == "IF" ? 2 : 3, S = cs, E = ce, Then = Parse(ref i) };
+                var st = new St { Kind = 2, S = cs, E = ce, Then = Parse(ref i) };
                 if (st.Then == null) throw Rw.Syntax(P.T(i));
                 int j = i;
                 while (P.Op(j, ";")) j++;
-                if (u == "IF" && P.U(j) == "ELSE") { i = j + 1; st.Else = Parse(ref i); if (st.Else == null) throw Rw.Syntax(P.T(i)); }
+                if (P.U(j) == "ELSE") { i = j + 1; st.Else = Parse(ref i); if (st.Else == null) throw Rw.Syntax(P.T(i)); }
                 return st;
             }
             if (u == "ELSE" || u == "END") throw new SqlFailure("Incorrect syntax near the keyword '" + P.T(i).T + "'.", 156);
@@ -261,10 +260,9 @@ namespace SqlServerStandIn
 
         void Run(St st)
         {
-            if (stop || st == null) return;
+            if (st == null) return;
             if (st.Kind == 1) foreach (var x in st.Body) Run(x);
             else if (st.Kind == 2) Run(Cond(st.S, st.E) ? st.Then : st.Else);
-            else if (st.Kind == 3) while (!stop && Cond(st.S, st.E)) Run(st.Then);
             else Stmt(st.S, st.E);
         }
 
@@ -283,8 +281,6 @@ namespace SqlServerStandIn
                 case "CREATE": Create(s + 1, e); break;
                 case "ALTER": Alter(s + 1, e); break;
                 case "DROP": Drop(s + 1, e); break;
-                case "RETURN": stop = true; break;
-                case "BEGIN": case "COMMIT": case "ROLLBACK": case "SAVE": break;   // transactions: each statement commits at once
                 default: throw Rw.Syntax(P.T(s));
             }
         }

@@ -202,15 +202,13 @@ namespace SqlServerStandIn
 
     class Prm { public string Name; public bool Out; public Type T; public object V; }
 
-    /// <summary>One client connection: PRELOGIN, LOGIN7, then SQL batches, RPCs, attentions and transaction requests.</summary>
+    /// <summary>One client connection: PRELOGIN, LOGIN7, then SQL batches, RPCs (sp_executesql) and attentions.</summary>
     public class TdsConnection
     {
         static int lastSpid = 50;
         readonly Engine engine; readonly TcpClient client; readonly Stream s;
-        readonly Dictionary<int, string> prepared = new Dictionary<int, string>();
         Session session; string loginDb;
-        int packetSize = 4096, spid = Interlocked.Increment(ref lastSpid), packetId, lastHandle;
-        long txId;
+        int packetSize = 4096, spid = Interlocked.Increment(ref lastSpid), packetId;
 
         public TdsConnection(Engine engine, TcpClient client) { this.engine = engine; this.client = client; s = client.GetStream(); }
 
@@ -242,7 +240,6 @@ namespace SqlServerStandIn
                         }
                         if (type == 1) Batch(p, w);
                         else if (type == 3) Rpc(p, w);
-                        else if (type == 14) Tm(p, w);
                         else if (type == 6) Done(w, 0xFD, 0x20, 0, 0);
                         else throw new SqlFailure("Unsupported TDS packet type " + type + ".");
                     }
@@ -413,22 +410,17 @@ namespace SqlServerStandIn
         void Proc(TdsWriter w, string proc, List<Prm> ps)
         {
             int id = proc.StartsWith("#") ? int.Parse(proc.Substring(1)) : proc.ToLowerInvariant().EndsWith("sp_executesql") ? 10 : 0;
-            int skip = 0; string sql = null; object handle = null;
-            if (id == 10) { sql = (string)ps[0].V; skip = Math.Min(2, ps.Count); }
-            else if (id == 11 || id == 13) { handle = ++lastHandle; prepared[lastHandle] = (string)ps[2].V; sql = id == 13 ? prepared[lastHandle] : null; skip = 3; }
-            else if (id == 12) { sql = prepared[Convert.ToInt32(ps[0].V)]; skip = 1; }
-            else if (id == 15) { prepared.Remove(Convert.ToInt32(ps[0].V)); skip = ps.Count; }
-            else if (id == 0) sql = "EXEC " + proc + " " + string.Join(", ", ps.Select(q => q.Name + " = " + q.Name + (q.Out ? " OUTPUT" : "")));
-            else throw new SqlFailure("RPC procedure id " + id + " is not supported.");
+            if (id != 10) throw new SqlFailure("RPC procedure " + proc + " is not supported.");
+            string sql = (string)ps[0].V; int skip = Math.Min(2, ps.Count);
             var vars = Vars();
             foreach (var q in ps.Skip(skip)) vars[q.Name] = q.V;
-            if (sql != null) Exec(w, sql, vars, 0xFF);
+            Exec(w, sql, vars, 0xFF);
             w.U8(0x79); w.I32(0);
             for (int i = 0; i < ps.Count; i++)
             {
                 if (!ps[i].Out) continue;
-                object v = i == 0 && handle != null ? handle : null;
-                if (v == null && i >= skip) vars.TryGetValue(ps[i].Name, out v);
+                object v = null;
+                if (i >= skip) vars.TryGetValue(ps[i].Name, out v);
                 var c = Col.For(ps[i].Name, ps[i].T, new[] { v });
                 w.U8(0xAC); w.U16(i); w.BStr(ps[i].Name); w.U8(1); w.I32(0); w.U16(1);
                 c.TypeInfo(w); c.Value(w, v);
@@ -436,18 +428,5 @@ namespace SqlServerStandIn
             Done(w, 0xFE, 1, 0, 0);
         }
 
-        void Tm(byte[] p, TdsWriter w)
-        {
-            var r = new TdsReader(p, Headers(p));
-            int rt = r.U16();
-            if (rt == 5) r.U8();
-            string name = r.End ? "" : r.UStr(r.U8());
-            string sql = rt == 5 ? "BEGIN TRANSACTION" : rt == 7 ? "COMMIT TRANSACTION" : rt == 8 ? "ROLLBACK TRANSACTION " + name : rt == 9 ? "SAVE TRANSACTION " + name : null;
-            if (sql == null) throw new SqlFailure("Distributed transactions are not supported.");
-            session.Execute(sql.Trim(), Vars());
-            if (rt == 5) EnvBin(w, 8, BitConverter.GetBytes(++txId), new byte[0]);
-            else if (rt == 7 || rt == 8 && name == "") EnvBin(w, rt == 7 ? 9 : 10, new byte[0], BitConverter.GetBytes(txId));
-            Done(w, 0xFD, 0, 0, 0);
-        }
     }
 }

@@ -19,11 +19,9 @@ public class PageTreeHelper
 
     private static void AddChildren(DropDownList ddl, DataTable dt, string pid, int level)
     {
-        if (level > 30) return;
         foreach (DataRow dr in dt.Select("pid=" + pid, "orderid, id"))
         {
             string id = dr["id"].ToString();
-            if (id == pid) continue;
             ddl.Items.Add(new ListItem(new string('　', level) + "├ " + dr["deptname"], id));
             AddChildren(ddl, dt, id, level + 1);
         }
