@@ -12,11 +12,10 @@ public class Site
     readonly HttpClient client;
     public string Html = "";
     public string Url = "";
-    public HttpResponseMessage Response;
 
-    public Site(bool redirects = true)
+    public Site()
     {
-        client = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer(), AllowAutoRedirect = redirects });
+        client = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() });
         client.Timeout = TimeSpan.FromMinutes(5);
     }
 
@@ -66,15 +65,14 @@ public class Site
 
     public byte[] GetBytes(string path)
     {
-        Response = client.GetAsync(Absolute(path)).Result;
-        return Response.Content.ReadAsByteArrayAsync().Result;
+        return client.GetAsync(Absolute(path)).Result.Content.ReadAsByteArrayAsync().Result;
     }
 
     string Send(HttpRequestMessage request)
     {
-        Response = client.SendAsync(request).Result;
-        Url = Response.RequestMessage.RequestUri.ToString();
-        Html = Response.Content.ReadAsStringAsync().Result;
+        var response = client.SendAsync(request).Result;
+        Url = response.RequestMessage.RequestUri.ToString();
+        Html = response.Content.ReadAsStringAsync().Result;
         return Html;
     }
 
