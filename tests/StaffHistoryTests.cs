@@ -38,5 +38,6 @@ public class StaffHistoryTests
         Assert.Contains(edited, html);
         Assert.DoesNotContain(school, html);
         Assert.Contains(link.Value, html);   // the attachment stays
+        Assert.Contains("教育经历</td><td>2010-09-01 ~ 2014-07-01 " + edited + " 数学<br />", site.Get("profile/print.aspx?staffid=" + id));
     }
 }

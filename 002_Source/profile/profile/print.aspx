@@ -59,5 +59,11 @@
 <tr><td>开户银行</td><td><asp:Label ID="bankname" runat="server" /></td></tr>
 <tr><td>银行卡号</td><td><asp:Label ID="bankcardno" runat="server" /></td></tr>
 <tr><td>备注</td><td><asp:Label ID="note" runat="server" /></td></tr>
+<tr><td>教育经历</td><td><asp:Literal ID="edu" runat="server" /></td></tr>
+<tr><td>工作经历</td><td><asp:Literal ID="works" runat="server" /></td></tr>
+<tr><td>技术职称</td><td><asp:Literal ID="tech" runat="server" /></td></tr>
+<tr><td>调动晋升</td><td><asp:Literal ID="promote" runat="server" /></td></tr>
+<tr><td>奖惩记录</td><td><asp:Literal ID="jc" runat="server" /></td></tr>
+<tr><td>体检及其他</td><td><asp:Literal ID="other" runat="server" /></td></tr>
 </table></asp:Panel>
 </form></body></html>

@@ -69,6 +69,12 @@ namespace profile.profile
         protected Label bankname;
         protected Label bankcardno;
         protected Label note;
+        protected Literal edu;
+        protected Literal works;
+        protected Literal tech;
+        protected Literal promote;
+        protected Literal jc;
+        protected Literal other;
 
         protected void Page_Load(object sender, EventArgs e)
         {
@@ -189,7 +195,13 @@ namespace profile.profile
 
         public void RestoreDetail(DataTable dt)
         {
-
+            if (dt.Rows.Count > 0)
+            {
+                foreach (Literal lt in new Literal[] { edu, works, tech, promote, jc, other })
+                {
+                    lt.Text = dt.Rows[0][lt.ID].ToString();
+                }
+            }
         }
 
 
