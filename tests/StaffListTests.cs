@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
@@ -11,9 +12,10 @@ public class StaffListTests
     {
         var site = Site.SignedIn();
         string dept = Make.Dept(site, Make.Unique("销售部"));
-        string a = Make.Unique("甲"), b = Make.Unique("乙"), c = Make.Unique("丙");
-        Make.Staff(site, a, dept, new Dictionary<string, string> { { "rbl_sex", "男" }, { "rbl_prop", "正式" }, { "rbl_status", "在职" } });
-        Make.Staff(site, b, dept, new Dictionary<string, string> { { "rbl_sex", "女" }, { "rbl_prop", "试用" }, { "rbl_status", "离职" } });
+        string a = Make.Unique("甲"), b = Make.Unique("乙"), c = Make.Unique("丙"), user = Make.Unique("u");
+        string birthday = "1990-" + DateTime.Today.ToString("MM") + "-01", htend = DateTime.Today.ToString("yyyy-MM-dd");
+        Make.Staff(site, a, dept, new Dictionary<string, string> { { "rbl_sex", "男" }, { "rbl_prop", "正式" }, { "rbl_status", "在职" }, { "dt_birthday", birthday }, { "dt_htend", htend } });
+        Make.Staff(site, b, dept, new Dictionary<string, string> { { "rbl_sex", "女" }, { "rbl_prop", "试用" }, { "rbl_status", "离职" }, { "dt_birthday", birthday }, { "dt_htend", htend } });
         Make.Staff(site, c, dept, new Dictionary<string, string> { { "rbl_sex", "男" }, { "rbl_prop", "试用" }, { "rbl_status", "在职" } });
 
         site.Get("profile/staff_staff_list.aspx");
@@ -30,6 +32,9 @@ public class StaffListTests
 
         html = Search(site, new Dictionary<string, string> { { "ddl_sex", "" }, { "ddl_status", "在职" } });
         Assert.Contains(a, html); Assert.Contains(c, html); Assert.DoesNotContain(b, html);
+        string admin = Make.Staff(site, Make.Unique("部门管理员"), Make.Dept(site, Make.Unique("管理部")), new Dictionary<string, string> { { "username", user } });
+        Make.Sql("insert into hr_deptadmin (uid, deptid) values (" + admin + ", " + dept + ")");
+        Assert.Contains("本月生日 1，合同到期 1", Site.SignedIn(user, "123456").Get("profile/staff_staff_list.aspx"));   // in post, this month, in the user's departments
     }
 
     [Fact]

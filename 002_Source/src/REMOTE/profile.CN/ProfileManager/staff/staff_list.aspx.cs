@@ -188,10 +188,14 @@ namespace profile.profile
 
         public void GetBirthday()
         {
+            string strSql = " select count(*) from v_profile where status='在职' and month(birthday)=month(getdate()) " + ProfileHelper.GetMyDeptFilter();
+            this.lt_shengri.Text = DBHelper.Instance.ExeScalar(strSql).ToString();
         }
 
         public void HeTong()
         {
+            string strSql = " select count(*) from v_profile where status='在职' and datediff(month,htend,getdate())=0 " + ProfileHelper.GetMyDeptFilter();
+            this.lt_hetongdaoqi.Text = DBHelper.Instance.ExeScalar(strSql).ToString();
         }
 
         protected void search_Click(object sender, EventArgs e)
