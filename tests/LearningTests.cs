@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -36,6 +37,10 @@ public class LearningTests
         Assert.Contains("<td>" + no + "</td><td>" + name + "</td><td>专业类</td><td>2小时</td><td>一号会议室</td><td>人事部</td><td>王老师</td><td>2021-03-10</td>", site.Html);
         site.Post(new Dictionary<string, string> { { "txt_from", "2021-03-11" }, { "btn_search", "查询" } });
         Assert.DoesNotContain("<td>" + name + "</td>", site.Html);
+        Make.Sql(string.Concat(Enumerable.Repeat("insert into hr_courses_detail (courseno, coursename, datetime) values ('" + no + "', N'" + name + "', '2021-03-12'); ", 20)));
+        site.Post(new Dictionary<string, string> { { "txt_from", "" }, { "txt_to", "" }, { "btn_search", "查询" } });
+        site.Post(new Dictionary<string, string> { { "__EVENTTARGET", Regex.Match(site.Html, "__doPostBack\\(&#39;([^&]*DataPager1[^&]*)&#39;,&#39;&#39;\\)\">下页<").Groups[1].Value } });
+        Assert.Contains("<td>" + session + "</td><td>" + no + "</td>", site.Html);   // the oldest of 21 sessions, on page 2
 
         site.Get("profile/learning_detail_search.aspx");
         site.Post(new Dictionary<string, string> { { "txt_name", person }, { "btn_search", "查询" } });

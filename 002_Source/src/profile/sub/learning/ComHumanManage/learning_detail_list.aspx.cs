@@ -51,7 +51,8 @@ namespace profile.profile
 
         protected void lv_lists_PagePropertiesChanging(object sender, PagePropertiesChangingEventArgs e)
         {
-
+            this.DataPager1.SetPageProperties(e.StartRowIndex, e.MaximumRows, false);
+            Bind();
         }
         protected void btn_search_Click(object sender, EventArgs e)
         {
