@@ -40,8 +40,8 @@ public class UploadTests
         }
         site.Get("profile/simpleuploadfile2.aspx?t=avtor&staffcode=" + code);
         site.Post(new Dictionary<string, string> { { "Button1", "上传" } }, Files("f", "big.png", png));
-        Assert.Contains("window.opener.setAvtor('uploads/staff/" + code + ".jpg')", site.Html);
-        byte[] jpg = site.GetBytes("profile/uploads/staff/" + code + ".jpg");
+        Assert.Contains("window.opener.setAvtor('../uploads/staff/" + code + ".jpg')", site.Html);
+        byte[] jpg = site.GetBytes("uploads/staff/" + code + ".jpg");
         Assert.Equal(new byte[] { 0xFF, 0xD8 }, new[] { jpg[0], jpg[1] });
         using (var img = Image.FromStream(new MemoryStream(jpg)))
             Assert.Equal(new Size(1000, 500), img.Size);

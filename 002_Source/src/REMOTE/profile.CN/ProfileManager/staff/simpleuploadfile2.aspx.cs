@@ -30,8 +30,8 @@ public class SimpleUpload : System.Web.UI.Page
         string t = Request.QueryString["t"];
         string staffcode = Request.QueryString["staffcode"];
 
-        string tempurl = "temp/" + DateTime.Now.ToString("yyyyMMddHHmmss") + ".jpg";
-       string realurl = "uploads/staff/" + staffcode + ".jpg";
+        string tempurl = "../temp/" + DateTime.Now.ToString("yyyyMMddHHmmss") + ".jpg";
+       string realurl = "../uploads/staff/" + staffcode + ".jpg";
 
         //判断是否为图片
         if (ext == ".jpg" || ext == ".jpeg" || ext == ".png" || ext == ".gif" || ext == ".bmp" || ext == ".tif")
@@ -54,7 +54,7 @@ public class SimpleUpload : System.Web.UI.Page
 
                 staffcode = Server.UrlDecode(Request.QueryString["staffcode"]+".jpg");
                 //按月份来创建文件夹
-                realurl = "uploads/" + DateTime.Now.ToString("yyyy-MM") + "/";
+                realurl = "../uploads/" + DateTime.Now.ToString("yyyy-MM") + "/";
                 string ImageUrl = System.Web.HttpContext.Current.Server.MapPath(realurl);
                 if (!System.IO.Directory.Exists(ImageUrl))
                 {
