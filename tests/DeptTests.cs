@@ -36,8 +36,9 @@ public class DeptTests
         Assert.Equal(new[] { cn, F(en, cn), P(b, e, c), "0" }, Row(site, c));
         Assert.Equal(new[] { dn, F(en, cn, dn), P(b, e, c, d), "1" }, Row(site, d));
 
-        string staff = Make.Staff(site, Make.Unique("员工"), c);
+        string staff = Make.Staff(site, Make.Unique("员工"), c), s = Make.Dept(site, cn + "中心", e);
         Assert.Contains("alert('操作成功')", Edit(site, c, e, cn2, "3"));
+        Assert.Equal(F(en, cn + "中心"), Row(site, s)[1]);       // a sibling whose name starts the same keeps it
         Assert.Equal(new[] { cn2, F(en, cn2), P(b, e, c), "3" }, Row(site, c));
         Assert.Equal(F(en, cn2, dn), Row(site, d)[1]);
         Assert.Contains(">" + cn2 + "<", site.Get("profile/detail.aspx?staffid=" + staff));

@@ -222,7 +222,7 @@ end
                     string newpath_ = newpath + treeid + ".";
                     string newfulldeptname_ = newfulldeptname + "/" + catname;
 
-                    string sql1 = @" update hr_dept set   path=replace(path,@origpath,@newpath), fulldeptname=replace(fulldeptname,@origfulldeptname,@newfulldeptname) ";
+                    string sql1 = @" update hr_dept set   path=@newpath+substring(path,len(@origpath)+1,200), fulldeptname=@newfulldeptname+substring(fulldeptname,len(@origfulldeptname)+1,1000) where path like @origpath+'%' ";
 
                     DBHelper.Instance.ExeNonquery(sql1, new System.Data.SqlClient.SqlParameter[] {
                         new System.Data.SqlClient.SqlParameter("@origpath", origpath),
