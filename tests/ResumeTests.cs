@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -52,6 +53,15 @@ public class ResumeTests
         Assert.Contains("selected=\"selected\" value=\"猎头\"", site.Get("profile/staff_jl_insert.aspx"));
         Assert.Single(Regex.Matches(Search(site, tag), ">" + tag + ".txt</a>"));
         Assert.Contains("没有简历", Search(site, tag, DateTime.Today.AddDays(1).ToString("yyyy-MM-dd")));
+        for (int i = 0; i < 10; i++)                              // 21 of the tag: two pages
+        {
+            site.Get("profile/staff_jl_insert.aspx");
+            site.Post(new Dictionary<string, string> { { "txt_filename1", tag + "n" + i }, { "btn_upload", "上传" } }, Files("fu1", tag + i + ".pdf", "one", "fu2", tag + i + ".doc", "two"));
+        }
+        Search(site, tag);
+        site.Post(new Dictionary<string, string> { { "__EVENTTARGET", Regex.Match(site.Html, "__doPostBack\\(&#39;([^&]*DataPager1[^&]*)&#39;,&#39;&#39;\\)\">2<").Groups[1].Value } });
+        site.Post(new Dictionary<string, string> { { "txt_title", "" }, { "txt_note", tag + "n7" }, { "Button2", "查询" } });
+        Assert.Equal(new[] { tag + "7.pdf" }, Regex.Matches(site.Html, ">(" + tag + "[^<]*)</a>").Cast<Match>().Select(m => m.Groups[1].Value));   // a search from page 2, by note
     }
 
     [Fact]

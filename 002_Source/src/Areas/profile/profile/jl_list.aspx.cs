@@ -36,6 +36,7 @@ namespace profile.profile
 
         protected void btn_search_Click(object sender, EventArgs e)
         {
+            DataPager1.SetPageProperties(0, DataPager1.MaximumRows, false);
             Bind();
         }
 
@@ -47,6 +48,10 @@ namespace profile.profile
             if (txt_title.Text != "")
             {
                 sql += " and filename like'%" + txt_title.Text.Replace("'", "''") + "%' ";
+            }
+            if (txt_note.Text != "")
+            {
+                sql += " and note like'%" + txt_note.Text.Replace("'", "''") + "%' ";
             }
             if (txt_from.Text != "")
             {

@@ -200,6 +200,7 @@ namespace profile.profile
 
         protected void search_Click(object sender, EventArgs e)
         {
+            this.DataPager1.SetPageProperties(0, this.DataPager1.MaximumRows, false);
             this.Bind();
             this.GetBirthday();
             this.HeTong();
