@@ -23,8 +23,10 @@ public class JoinLeaveTests
         site.Get("profile/joinleave_treading.aspx");
         site.Post(new Dictionary<string, string> { { "rbl_years", year.ToString() } });
         Assert.Contains("value=\"" + year + "\" readonly", site.Html);
-        return Enumerable.Range(1, 12).SelectMany(m => Row(site.Html, m + "月")).Select(int.Parse).ToArray();
+        return Counts(site.Html);
     }
+
+    static int[] Counts(string html) => Enumerable.Range(1, 12).SelectMany(m => Row(html, m + "月")).Select(int.Parse).ToArray();
 
     [Fact]
     public void TrendCountsJoinsAndLeavesInTheirMonths()
@@ -40,6 +42,7 @@ public class JoinLeaveTests
         var added = new int[24];                                 // month by month: joins, leaves
         added[4] = 2; added[5] = 1; added[12] = 1; added[21] = 1;
         Assert.Equal(added, after.Zip(before, (a, b) => a - b));
+        Assert.Equal(after, Counts(site.Post(new Dictionary<string, string>())));   // the chosen year clicked again
     }
 
     /// <summary>A department with three leavers and one newcomer in the last two years.</summary>

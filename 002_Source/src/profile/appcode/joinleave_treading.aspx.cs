@@ -24,9 +24,9 @@ namespace profile.profile
             {
                 ReportingHelper.InitYear(rbl_years);
                 txt_year.Text = rbl_years.Text = DateTime.Now.Year + "";
-                Bind();
 
             }
+            Bind();
 
         }
 
