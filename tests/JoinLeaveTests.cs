@@ -95,6 +95,7 @@ public class JoinLeaveTests
     {
         var site = Site.SignedIn();
         string dept = Leavers(site);
+        Person(site, Make.DeptId(site, dept), "rbl_status", "离职", "dt_joinin", (Y - 10) + "-01-01", "dt_leavedate", Y + "-05-01");   // no birthday: in no age band
         var cases = new[] {                                       // page, its items, counts in Y, counts in Y2
             new[] { "workyear", "workyears=0-2年;3-5年;15年以上;", "1,1,", ",,1" },
             new[] { "age", "ages=25岁以下;25-30岁;41-50岁;", "1,,1", ",1," },

@@ -72,10 +72,11 @@ namespace profile.profile.ajax_profile_leavejoin
         }
 
         /// <summary>
-        /// 区间: "25-30岁" 含两端, "25岁以下" 小于, "50岁以上" 大于(同 stat_by_workyear 的 "15年以上")
+        /// 区间: "25-30岁" 含两端, "25岁以下" 小于, "50岁以上" 大于(同 stat_by_workyear 的 "15年以上"); 没有日期(-1)不属于任何区间
         /// </summary>
         public static bool InBand(int value, string band)
         {
+            if (value < 0) return false;
             int[] n = Regex.Matches(band, @"\d+").Cast<Match>().Select(m => int.Parse(m.Value)).ToArray();
             if (n.Length == 2) return value >= n[0] && value <= n[1];
             if (n.Length == 1 && band.Contains("以下")) return value < n[0];
