@@ -32,7 +32,6 @@ namespace profile.profile
 
         protected void rbl_years_SelectedIndexChanged(object sender, EventArgs e)
         {
-            Bind();
 
         }
 
