@@ -5,7 +5,6 @@ using System.Text.RegularExpressions;
 using Xunit;
 using static ReportTests;
 
-[Collection("counts")]
 public class JoinLeaveTests
 {
     static readonly int Y = DateTime.Today.Year - 1, Y2 = DateTime.Today.Year - 2;

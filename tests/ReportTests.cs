@@ -5,7 +5,6 @@ using System.Text.RegularExpressions;
 using Xunit;
 
 /// <summary>Reports count all staff: the tests reading global figures run one at a time (collection "counts").</summary>
-[Collection("counts")]
 public class ReportTests
 {
     /// <summary>A staff member in post (unless rbl_status says otherwise) with the given form fields.</summary>

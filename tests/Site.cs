@@ -4,6 +4,9 @@ using System.Net;
 using System.Net.Http;
 using System.Text.RegularExpressions;
 
+// The tests share one site and one database, and read totals, orders and cached lists that others change: one at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 /// <summary>A browser of the started site (PROFILE_URL): cookies, GETs, and Web Forms postbacks that
 /// carry the hidden fields and the current values of the last page's inputs.</summary>
 public class Site
