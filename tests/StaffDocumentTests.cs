@@ -27,7 +27,10 @@ public class StaffDocumentTests
         var links = Regex.Matches(html, "href=\"(Binn.ashx\\?id=\\d+&(?:amp;)?guid=[-0-9a-f]+)\"[^>]*>" + name + "<");
         Assert.Single(links);
         Assert.Single(Regex.Matches(html, "Binn.ashx"));   // the refused ones are not stored
-        Assert.Equal(bytes, site.GetBytes("profile/" + links[0].Groups[1].Value.Replace("&amp;", "&")));
+        string link = "profile/" + links[0].Groups[1].Value.Replace("&amp;", "&");
+        Assert.Equal(bytes, site.GetBytes(link));
+        Assert.NotEqual(bytes, new Site().GetBytes(link));                              // not signed in
+        Assert.NotEqual(bytes, site.GetBytes(Regex.Replace(link, "guid=.*", "guid=0")));  // the guid must match
     }
 
     [Fact]

@@ -10,7 +10,7 @@
 <tr><th></th><th>文件名</th><th>备注</th><th>简历来源</th><th>上传人</th><th>上传日期</th></tr>
 <tr id="itemPlaceholder" runat="server" /></table></LayoutTemplate>
 <ItemTemplate><tr><td><input type="checkbox" name="hf_ids" value="<%# Eval("id") %>" /></td>
-<td><a href="Binn.ashx?id=<%# Eval("docid") %>&amp;guid=<%# Eval("docid") %>" target="_blank"><%# Server.HtmlEncode(Eval("filename") + "") %></a></td>
+<td><a href="Binn.ashx?id=<%# Eval("docid") %>&amp;guid=<%# Eval("guid") %>" target="_blank"><%# Server.HtmlEncode(Eval("filename") + "") %></a></td>
 <td><%# Server.HtmlEncode(Eval("note") + "") %></td><td><%# Eval("jianlisource") %></td><td><%# Eval("opusername") %></td><td><%# Eval("adddate", "{0:yyyy-MM-dd HH:mm}") %></td></tr></ItemTemplate>
 <EmptyDataTemplate>没有简历</EmptyDataTemplate>
 </asp:ListView>

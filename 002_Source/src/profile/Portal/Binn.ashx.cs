@@ -35,6 +35,10 @@ namespace Portal.Portal
         /// <param name="isOpenInBroswer">指示是否在浏览器打开</param>
         public void ProcessDoc(HttpContext context, string id, string guid, bool isOpenInBroswer)
         {
+            if (UserHelper.GetUserId == 0)
+            {
+                context.Response.Redirect("../login.aspx");
+            }
             if (guid == null)
                 return;
             else if (guid.Length > 100)
@@ -44,25 +48,37 @@ namespace Portal.Portal
             int docId;
             int.TryParse(id, out docId);
             SqlDataReader sqldr = DBHelper.Instance.ExeDataReader(" select * from hr_docs where id=" + docId);
-            sqldr.Read();
-         
-            string contentType = sqldr["contenttype"].ToString();
-            int dblength = int.Parse(sqldr["length"].ToString());
-
-            byte[] myByte = (byte[])sqldr["history"];
-            context.Response.ContentType = contentType;
-
-
-
-            if (isOpenInBroswer)
+            byte[] myByte;
+            try
             {
-                context.Response.AddHeader("Content-Disposition", "inline;filename=" + HttpUtility.UrlEncode(Encoding.UTF8.GetBytes(sqldr["filename"].ToString())));
+                // 编号与 GUID 都对上才给出文档
+                if (!sqldr.Read() || sqldr["guid"].ToString() != guid)
+                {
+                    context.Response.StatusCode = 404;
+                    return;
+                }
+
+                string contentType = sqldr["contenttype"].ToString();
+                int dblength = int.Parse(sqldr["length"].ToString());
+
+                myByte = (byte[])sqldr["history"];
+                context.Response.ContentType = contentType;
+
+
+
+                if (isOpenInBroswer)
+                {
+                    context.Response.AddHeader("Content-Disposition", "inline;filename=" + HttpUtility.UrlEncode(Encoding.UTF8.GetBytes(sqldr["filename"].ToString())));
+                }
+                else
+                {
+                    context.Response.AddHeader("Content-Disposition", "attachment;filename=" + HttpUtility.UrlEncode(Encoding.UTF8.GetBytes(sqldr["filename"].ToString())));
+                }
             }
-            else
+            finally
             {
-                context.Response.AddHeader("Content-Disposition", "attachment;filename=" + HttpUtility.UrlEncode(Encoding.UTF8.GetBytes(sqldr["filename"].ToString())));
+                sqldr.Close();
             }
-            sqldr.Close();
             context.Response.BinaryWrite(myByte);
             context.Response.End();
         }

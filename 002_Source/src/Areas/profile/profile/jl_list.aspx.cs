@@ -44,7 +44,7 @@ namespace profile.profile
         {
 
 
-            string sql = " select docid,  id,opusername,jianlisource, adddate, filename, note from  hr_jl_database  where isdelete=0 ";
+            string sql = " select docid, (select guid from hr_docs where hr_docs.id=docid) guid,  id,opusername,jianlisource, adddate, filename, note from  hr_jl_database  where isdelete=0 ";
             if (txt_title.Text != "")
             {
                 sql += " and filename like'%" + txt_title.Text.Replace("'", "''") + "%' ";
