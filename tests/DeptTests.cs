@@ -78,9 +78,9 @@ public class DeptTests
         Assert.Matches(new Regex("href=\"#" + p + "\"[^>]*>" + pn + "</a>(?:(?!</table>).)*</table><(?:span|div) id=\"tv_dept[^\"]*\"[^>]*>\\s*<table(?:(?!</table>).)*href=\"#" + c + "\"[^>]*>" + cn + "<", RegexOptions.Singleline), html);
         Assert.Contains("var isadmin = 1", html);
 
-        string staff = Make.Staff(admin, Make.Unique("部门管理员"), p, new Dictionary<string, string> { { "username", user } });
+        string staff = Make.Staff(admin, Make.Unique("部门管理员"), p, new Dictionary<string, string> { { "username", user } }), password = Make.Password(admin);
         Make.Sql("insert into hr_deptadmin (uid, deptid) values (" + staff + ", " + c + ")");
-        html = Site.SignedIn(user, "123456").Get("profile/_pop_dept_select.aspx");
+        html = Site.SignedIn(user, password).Get("profile/_pop_dept_select.aspx");
         Assert.Contains("var isadmin = 0", html);
         Assert.Contains("value=\"" + c + ",\" name=\"txt_myid\"", html);
     }

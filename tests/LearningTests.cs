@@ -84,7 +84,8 @@ public class LearningTests
         var admin = Site.SignedIn();
         string user = Make.Unique("u");
         Make.Staff(admin, Make.Unique("普通"), Make.Dept(admin, Make.Unique("普通部")), new Dictionary<string, string> { { "username", user } });
-        var site = Site.SignedIn(user, "123456");              // the initial password of a new record
+        var site = Site.SignedIn(user, Make.Password(admin));  // the initial password shown when the record was saved
+        Assert.Contains("用户名或密码错误", Site.SignedIn(user, "123456").Html);   // no password that every new record shares
         Assert.Contains("当前用户：" + user, site.Get("profile/default.aspx"));
         foreach (string page in new[] { "learning_learning_list", "learning_detail_list", "learning_detail_search", "learning_learning_config", "setting_param" })
         {

@@ -45,6 +45,14 @@ public static class Make
         return m.Groups[1].Value;
     }
 
+    /// <summary>The initial password that the page showed when Make.Staff added the record.</summary>
+    public static string Password(Site site)
+    {
+        var m = Regex.Match(site.Html, "初始密码：([0-9a-f]{8})'");
+        Assert.True(m.Success, "no initial password shown");
+        return m.Groups[1].Value;
+    }
+
     /// <summary>Runs sql through the site's own connection string (web.config under WEBROOT): for the rows
     /// that no page writes (contracts, courses, sessions, attendance, images). Returns the first value.</summary>
     public static object Sql(string sql)

@@ -32,9 +32,12 @@ public class StaffListTests
 
         html = Search(site, new Dictionary<string, string> { { "ddl_sex", "" }, { "ddl_status", "在职" } });
         Assert.Contains(a, html); Assert.Contains(c, html); Assert.DoesNotContain(b, html);
-        string admin = Make.Staff(site, Make.Unique("部门管理员"), Make.Dept(site, Make.Unique("管理部")), new Dictionary<string, string> { { "username", user } });
+        string adminName = Make.Unique("部门管理员");
+        string admin = Make.Staff(site, adminName, Make.Dept(site, Make.Unique("管理部")), new Dictionary<string, string> { { "username", user } });
         Make.Sql("insert into hr_deptadmin (uid, deptid) values (" + admin + ", " + dept + ")");
-        Assert.Contains("本月生日 1，合同到期 1", Site.SignedIn(user, "123456").Get("profile/staff_staff_list.aspx"));   // in post, this month, in the user's departments
+        var deptAdmin = Site.SignedIn(user, Make.Password(site));
+        Assert.Contains("本月生日 1，合同到期 1", deptAdmin.Get("profile/staff_staff_list.aspx"));   // in post, this month, in the user's departments
+        Assert.Contains("value=\"" + adminName + "\"", deptAdmin.Get("profile/staff_staff_addeditprofile.aspx?staffid=" + admin));   // a record outside them opens, with no previous / next
     }
 
     [Fact]

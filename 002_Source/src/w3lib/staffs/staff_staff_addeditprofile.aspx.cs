@@ -247,8 +247,9 @@ namespace learning.learning
             strSql += "getdate() )   select SCOPE_IDENTITY() ";
 
             staffid=DBHelper.Instance.ExeScalar(strSql);
-            //初始密码
-            string pwd = Helper.Encrypt("123456");
+            //初始密码: 每个新帐户各不相同, 保存后提示一次
+            string initpwd = Guid.NewGuid().ToString("N").Substring(0, 8);
+            string pwd = Helper.Encrypt(initpwd);
             strSql = "select    deptname from hr_dept where id="+SqlNumber(ddl_deptid.SelectedItem.Value);
             object deptname = DBHelper.Instance.ExeScalar(strSql);
             string avtor_url = Request["avtor_url"];
@@ -258,7 +259,7 @@ namespace learning.learning
                 strSql = " update hr_profiles set dept='" + SqlText(deptname) + "',pwd='" + pwd + "' where staffid=" + staffid;
             }
             DBHelper.Instance.ExeNonquery(strSql);
-            Helper.Result(this, "操作成功", "staff_staff_addeditprofile.aspx?staffid=" + staffid);
+            Helper.Result(this, "操作成功，初始密码：" + initpwd, "staff_staff_addeditprofile.aspx?staffid=" + staffid);
         }
         protected void update_Click(object sender, EventArgs e)
         {

@@ -55,6 +55,11 @@ namespace profile.UserControls
 
             DataView dv = new DataView(data.Tables[0]);
             dv.RowFilter = "staffid=" + staffid;
+            if (dv.Count == 0)
+            {
+                pl_nextprev.Visible = false;
+                return;
+            }
             currentIndex = int.Parse(dv[0]["Indexs"].ToString());
 
             nextIndex = currentIndex + 1;
