@@ -52,10 +52,15 @@ public class UploadTests
     {
         var site = Site.SignedIn();
         byte[] bytes = Encoding.UTF8.GetBytes(Make.Unique("头像"));
+        byte[] other = Encoding.UTF8.GetBytes(Make.Unique("头像"));
         site.Post(new Dictionary<string, string>(), Files("file", "me.jpg", bytes), "profile/_uploadfile.ashx");
-        var m = Regex.Match(site.Html, "\"id\" : \"(\\d+\\.jpg)\"");
+        var m = Regex.Match(site.Html, "\"id\" : \"(\\d+[0-9a-f]{8}\\.jpg)\"");
         Assert.True(m.Success, site.Html);
+        site.Post(new Dictionary<string, string>(), Files("file", "me.jpg", other), "profile/_uploadfile.ashx");   // straight after: as a rule in the same second
+        var m2 = Regex.Match(site.Html, "\"id\" : \"(\\d+[0-9a-f]{8}\\.jpg)\"");
+        Assert.NotEqual(m.Groups[1].Value, m2.Groups[1].Value);
         Assert.Equal(bytes, site.GetBytes("uploads/staff/" + m.Groups[1].Value));
+        Assert.Equal(other, site.GetBytes("uploads/staff/" + m2.Groups[1].Value));
     }
 
     static Dictionary<string, Tuple<string, byte[]>> Files(string field, string name, byte[] bytes)

@@ -6,10 +6,12 @@ using System.Web.UI.WebControls;
 /// <summary>Uploads and the application's address.</summary>
 public class AppHelper
 {
-    /// <summary>Saves the posted file under ~/uploads/ with a unique name; returns its URL (/profile/uploads/...).</summary>
+    /// <summary>Saves the posted file under ~/uploads/ with a unique name; returns its URL (/profile/uploads/...).
+    /// An extension that app_data/allow_ext.xml does not list is not kept: the server must never run an upload.</summary>
     public static string SaveFile(FileUpload fu)
     {
         string ext = Path.GetExtension(fu.PostedFile.FileName).ToLower();
+        if (!(" " + Helper.ReadConfigValue(Helper.ReadConfigXml("~/app_data/allow_ext.xml"), "allow_ext") + " ").Contains(" " + ext + " ")) ext = "";
         string name = DateTime.Now.ToString("yyyyMMddHHmmss") + Guid.NewGuid().ToString("N").Substring(0, 8) + ext;
         string dir = HttpContext.Current.Server.MapPath("~/uploads/");
         Directory.CreateDirectory(dir);

@@ -94,7 +94,7 @@ namespace profile.profile
             string uploadby = samaccount;
             Byte[] MyHistory = new Byte[length];
             float dbsize = length / 1024.0f;
-            FileUpload1.PostedFile.InputStream.Read(MyHistory, 0, length);
+            MyHistory = new System.IO.BinaryReader(FileUpload1.PostedFile.InputStream).ReadBytes(length);
             SqlConnection con = new SqlConnection(Helper.GetCon());
             SqlCommand cmd = new SqlCommand();
             cmd.Connection = con;
@@ -150,9 +150,16 @@ values
             cmd.Parameters.AddWithValue("@doctype", "");
             cmd.Parameters.AddWithValue("@docname", filename);
             cmd.Parameters.AddWithValue("@docno", "");
-            con.Open();
-            string id = cmd.ExecuteScalar() + "";
-            con.Close();
+            string id;
+            try
+            {
+                con.Open();
+                id = cmd.ExecuteScalar() + "";
+            }
+            finally
+            {
+                con.Close();
+            }
             return id;
 
         }

@@ -25,7 +25,7 @@ namespace profile.profile
 
         private void SaveFile(string vPath = "~/uploads/staff/")
         {
-            string fileName = DateTime.Now.ToString("yyyyMMddHHmmss") + ".jpg";
+            string fileName = DateTime.Now.ToString("yyyyMMddHHmmss") + Guid.NewGuid().ToString("N").Substring(0, 8) + ".jpg";
             string PathUrl = HttpContext.Current.Server.MapPath(vPath);
 
             if (!System.IO.Directory.Exists(PathUrl))

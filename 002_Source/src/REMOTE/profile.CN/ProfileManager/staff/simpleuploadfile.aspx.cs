@@ -55,14 +55,14 @@ public class SimlpeUploadFile : System.Web.UI.Page
         string cid = "";
         if (Request.QueryString["f"] == "pageform")
         {
-            cid = Request.QueryString["cid"];
+            cid = HttpUtility.JavaScriptStringEncode(Request.QueryString["cid"]);
             this.Page.RegisterClientScriptBlock("uploads", "<script>window.opener.document.getElementById('" + cid + "').value='" + url + "'; self.close();</script>");
 
 
         }
         else if (Request.QueryString["f"] == "news")
         {
-            cid = Request.QueryString["cid"];
+            cid = HttpUtility.JavaScriptStringEncode(Request.QueryString["cid"]);
             this.Page.RegisterClientScriptBlock("uploads", "<script>window.opener.document.getElementById('" + cid + "').value='" + url + "'; self.close();</script>");
         }
         else if (Request.QueryString["t"] == "insertimg")
@@ -82,7 +82,7 @@ public class SimlpeUploadFile : System.Web.UI.Page
             string a2 = "a_" + mark;
             string rem = "r_" + mark;
 
-            cid = Request.QueryString["cid"];
+            cid = HttpUtility.JavaScriptStringEncode(Request.QueryString["cid"]);
             strJs = "window.opener.AddAttach('" + cid + "','" + div2 + "','" + url + "','" + name + "'); self.close();";
             this.Page.RegisterStartupScript("uploads", "<script>" + strJs + "</script>");
 

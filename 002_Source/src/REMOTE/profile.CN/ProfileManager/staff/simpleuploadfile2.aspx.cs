@@ -31,7 +31,7 @@ public class SimpleUpload : System.Web.UI.Page
         string staffcode = Request.QueryString["staffcode"];
 
         string tempurl = "../temp/" + DateTime.Now.ToString("yyyyMMddHHmmss") + ".jpg";
-       string realurl = "../uploads/staff/" + staffcode + ".jpg";
+       string realurl = "../uploads/staff/" + Path.GetFileName((staffcode ?? "").Replace('\\', '/')) + ".jpg";
 
         //判断是否为图片
         if (ext == ".jpg" || ext == ".jpeg" || ext == ".png" || ext == ".gif" || ext == ".bmp" || ext == ".tif")
@@ -44,7 +44,7 @@ public class SimpleUpload : System.Web.UI.Page
                 ImgHelper.MakeSmallImg(tempurl, realurl, 1000, 800);
  
 
-                this.Page.RegisterClientScriptBlock("uploads", "<script>window.opener.setAvtor('" + realurl + "'); self.close();</script>");
+                this.Page.RegisterClientScriptBlock("uploads", "<script>window.opener.setAvtor('" + HttpUtility.JavaScriptStringEncode(realurl) + "'); self.close();</script>");
 
 
             }
@@ -52,7 +52,7 @@ public class SimpleUpload : System.Web.UI.Page
             {
                 this.f.PostedFile.SaveAs(Server.MapPath(tempurl));
 
-                staffcode = Server.UrlDecode(Request.QueryString["staffcode"]+".jpg");
+                staffcode = Path.GetFileName(Server.UrlDecode(Request.QueryString["staffcode"]+".jpg").Replace('\\', '/'));
                 //按月份来创建文件夹
                 realurl = "../uploads/" + DateTime.Now.ToString("yyyy-MM") + "/";
                 string ImageUrl = System.Web.HttpContext.Current.Server.MapPath(realurl);
@@ -64,7 +64,7 @@ public class SimpleUpload : System.Web.UI.Page
                 ImgHelper.MakeSmallImg(tempurl, realurl + staffcode + ".jpg", 1000, 800);
 
 
-                this.Page.RegisterClientScriptBlock("uploads", "<script>window.opener.setAvtor('" + realurl +  staffcode + ".jpg'); self.close();</script>");
+                this.Page.RegisterClientScriptBlock("uploads", "<script>window.opener.setAvtor('" + HttpUtility.JavaScriptStringEncode(realurl +  staffcode) + ".jpg'); self.close();</script>");
 
 
             }

@@ -60,7 +60,7 @@ namespace profile.profile
             Byte[] history = new Byte[length];
 
             double docsize = length / 1024f;  //换算成KB
-            FileUpload1.PostedFile.InputStream.Read(history, 0, length);
+            history = new BinaryReader(FileUpload1.PostedFile.InputStream).ReadBytes(length);
 
             SqlConnection myConnection = new SqlConnection();
             SqlCommand myCommand = new SqlCommand();
@@ -104,14 +104,19 @@ namespace profile.profile
             myCommand.Parameters.AddWithValue("@staffid", staffid);
 
 
-            myConnection.Open();
-            //插入文档信息
-            object id = myCommand.ExecuteScalar(); //执行此方法返回插入记
-
-            myConnection.Close();
+            try
+            {
+                myConnection.Open();
+                //插入文档信息
+                object id = myCommand.ExecuteScalar(); //执行此方法返回插入记
+            }
+            finally
+            {
+                myConnection.Close();
+            }
             txt_name.Text = "";
 
-            this.Page.RegisterStartupScript("pop", "<script>parent.location.href='staff_staff_file.aspx?staffid=" + Request.QueryString["staffid"] + "';</script>");
+            this.Page.RegisterStartupScript("pop", "<script>parent.location.href='staff_staff_file.aspx?staffid=" + HttpUtility.JavaScriptStringEncode(Request.QueryString["staffid"]) + "';</script>");
         }
     }
 }

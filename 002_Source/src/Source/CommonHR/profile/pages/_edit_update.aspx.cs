@@ -174,7 +174,7 @@ namespace profile.profile
                         break;
 
                 }
-                this.Page.RegisterStartupScript("pop", "<script>parent.location.href='staff_staff_history.aspx?staffid=" + staffid + "';</script>");
+                this.Page.RegisterStartupScript("pop", "<script>parent.location.href='staff_staff_history.aspx?staffid=" + HttpUtility.JavaScriptStringEncode(staffid) + "';</script>");
            
 
         }
@@ -266,7 +266,7 @@ namespace profile.profile
                         break;
 
                 }
-                this.Page.RegisterStartupScript("pop", "<script>parent.location.href='staff_staff_history.aspx?staffid=" + staffid + "';</script>");
+                this.Page.RegisterStartupScript("pop", "<script>parent.location.href='staff_staff_history.aspx?staffid=" + HttpUtility.JavaScriptStringEncode(staffid) + "';</script>");
             
         }
     }
