@@ -32,11 +32,20 @@ public class StaffTests
     {
         var site = Site.SignedIn();
         string name = Make.Unique("丙");
-        string id = Make.Staff(site, name, Make.Dept(site, Make.Unique("财务部")), new Dictionary<string, string> { { "dt_joinin", "2020-03-04" } });
+        string birthday = System.DateTime.Today.AddYears(-30).AddDays(1).ToString("yyyy-MM-dd");   // 30 tomorrow
+        string id = Make.Staff(site, name, Make.Dept(site, Make.Unique("财务部")), new Dictionary<string, string> {
+            { "dt_joinin", "2020-03-04" }, { "dt_birthday", birthday }, { "address", "研发&测试楼" }, { "avtor_url", "my photo.jpg" } });
         string detail = site.Get("profile/detail.aspx?staffid=" + id);
         Assert.Contains(name, detail);
         Assert.Contains("2020-03-04", detail);
-        Assert.Contains(name, site.Get("profile/print.aspx?staffid=" + id));
+        Assert.Contains(">研发&amp;测试楼<", detail);
+        Assert.Contains("src=\"../uploads/staff/my photo.jpg\"", detail);
+        Assert.Contains(">29岁<", detail);
+        string print = site.Get("profile/print.aspx?staffid=" + id);
+        Assert.Contains(name, print);
+        Assert.Contains(">研发&amp;测试楼<", print);
+        Assert.Contains("年龄</td><td>29<", print);
+        Assert.Contains("age\">29<", site.Get("profile/staff_staff_addeditprofile.aspx?staffid=" + id));
         byte[] pdf = site.GetBytes("profile/Pdf_Action.aspx?staffid=" + id);
         Assert.Equal("%PDF", Encoding.ASCII.GetString(pdf, 0, 4));
     }

@@ -2,7 +2,7 @@
 <%@ Register Src="~/UserControls/staff_bottom.ascx" TagPrefix="uc" TagName="staff_bottom" %>
 <asp:Content ContentPlaceHolderID="ContentPlaceHolder2" runat="server">
 <script src="../UserControls/staff_js.aspx?staffid=<%: staffid %>"></script>
-<p><asp:Label ID="lbl_avtor" runat="server" Text="头像" /> <img id="img_avtor" src="<%=avtor%>" alt="" width="100" />
+<p><asp:Label ID="lbl_avtor" runat="server" Text="头像" /> <img id="img_avtor" src="<%: avtor %>" alt="" width="100" />
 <input type="file" accept="image/*" onchange="upAvtor(this)" /><input type="hidden" name="avtor_url" id="avtor_url" value="" /></p>
 <script>function upAvtor(f){var d=new FormData();d.append('file',f.files[0]);fetch('_uploadfile.ashx',{method:'POST',body:d,credentials:'same-origin'}).then(function(r){return r.json();}).then(function(j){setAvtor(j.id);});}</script>
 <asp:Panel ID="pnl" runat="server"><table>

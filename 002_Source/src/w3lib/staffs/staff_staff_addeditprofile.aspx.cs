@@ -337,7 +337,7 @@ namespace learning.learning
 
             DataSet ds = DBHelper.Instance.ExeDataSet( strSql);
             DataTable dt=ds.Tables[0];
-            DataRow dr = dt.Rows[0];
+            DataRow dr = dt.Rows.Count > 0 ? dt.Rows[0] : null;
 
             if (dr != null)
             {
@@ -372,6 +372,8 @@ namespace learning.learning
                                 }
                                 else
                                 {
+                                    // 已不在选项中的值照样显示, 保存时不被第一项覆盖
+                                    if (((DropDownList)c).Items.FindByText(fieldValue) == null) ((DropDownList)c).Items.Add(fieldValue);
                                     ((DropDownList)c).Items.FindByText(fieldValue).Selected = true;
                                 }
                             }
@@ -401,7 +403,8 @@ namespace learning.learning
 
                 if (dt_birthday.Text != "")
                 {
-                    age.Text = (DateTime.Now.Year - DateTime.Parse(dt_birthday.Text).Year) + "";
+                    DateTime birthday = DateTime.Parse(dt_birthday.Text);
+                    age.Text = (DateTime.Now.Year - birthday.Year - (DateTime.Today < birthday.AddYears(DateTime.Now.Year - birthday.Year) ? 1 : 0)) + "";
                 }
             }
         }

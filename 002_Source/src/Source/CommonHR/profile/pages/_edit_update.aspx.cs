@@ -79,6 +79,11 @@ namespace profile.profile
                     btn_add.Visible = false;
                     btn_update.Visible = true;
                     DataSet ds = DBHelper.Instance.ExeDataSet(" select * from hr_6 where id=" + int.Parse(id));
+                    if (ds.Tables[0].Rows.Count == 0)
+                    {
+                        Helper.Result(this, "记录不存在");
+                        return;
+                    }
                     DataRow dr = ds.Tables[0].Rows[0];
                     if (dr["from1"].ToString() != "")
                     {

@@ -42,7 +42,7 @@ namespace profile.profile
                            
                         }
                         else
-                            objlab.Text = dr[objlab.ID.Split('_')[1]].ToString();
+                            objlab.Text = HttpUtility.HtmlEncode(dr[objlab.ID.Split('_')[1]].ToString());
 
 
                     }
@@ -51,7 +51,7 @@ namespace profile.profile
                     ///头像
                     var avt = dr["avtor"].ToString();
                     var imgpath = "../uploads/staff/" + avt;
-                    avtor.Text="<a target=_blank href=" + imgpath + "><img id=avtor  class='img-thumbnail' src=" + imgpath + "></a>";
+                    avtor.Text="<a target=_blank href=\"" + HttpUtility.HtmlEncode(imgpath) + "\"><img id=avtor  class='img-thumbnail' src=\"" + HttpUtility.HtmlEncode(imgpath) + "\"></a>";
                     var dt_birthday = dr["birthday"].ToString();
                         try
                         {
@@ -60,7 +60,7 @@ namespace profile.profile
                                 var dt = System.DateTime.Parse(dt_birthday);
                                 if (dt.Year != 1900)
                                 {
-                                    age.Text = System.DateTime.Now.Year - System.DateTime.Parse(dt_birthday).Year + "岁";
+                                    age.Text = System.DateTime.Now.Year - dt.Year - (System.DateTime.Today < dt.AddYears(System.DateTime.Now.Year - dt.Year) ? 1 : 0) + "岁";
                                 }
                             }
                         }

@@ -91,7 +91,8 @@ namespace profile.profile
 
             try
             {
-                int age = DateTime.Now.Year - DateTime.Parse(ds.Tables[0].Rows[0]["birthday"].ToString()).Year;
+                DateTime birthday = DateTime.Parse(ds.Tables[0].Rows[0]["birthday"].ToString());
+                int age = DateTime.Now.Year - birthday.Year - (DateTime.Today < birthday.AddYears(DateTime.Now.Year - birthday.Year) ? 1 : 0);
 
                 this.age.Text = age + "";
             }
@@ -113,7 +114,7 @@ namespace profile.profile
             String key = "";
 
 
-            DataRow dr = dt_user.Rows[0];
+            DataRow dr = dt_user.Rows.Count > 0 ? dt_user.Rows[0] : null;
             if (dr != null)
             {
                 foreach (Control ctr in pnl.Controls)
@@ -148,7 +149,7 @@ namespace profile.profile
                             }
                             else
                             {
-                                ((Label)ctr).Text = key;
+                                ((Label)ctr).Text = HttpUtility.HtmlEncode(key);
                             }
 
                             break;
@@ -187,7 +188,7 @@ namespace profile.profile
 
                 string avtor = dr["avtor"].ToString();
 
-                lbl_avtor.Text = "<a target=_blank href=../uploads/staff/" + avtor + " ><img id=avtor  class='img-thumbnail' src=../uploads/staff/" + avtor + " ></a>";
+                lbl_avtor.Text = "<a target=_blank href=\"../uploads/staff/" + HttpUtility.HtmlEncode(avtor) + "\" ><img id=avtor  class='img-thumbnail' src=\"../uploads/staff/" + HttpUtility.HtmlEncode(avtor) + "\" ></a>";
 
 
             }
