@@ -94,7 +94,8 @@ namespace profile.profile
             object o = DBHelper.Instance.ExeScalar(sql, parameters);
             if (parentid == "0")
             {
-                DBHelper.Instance.ExeNonquery(" update hr_dept set fulldeptname='', path='." + o + ".' where id=" + o);
+                DBHelper.Instance.ExeNonquery(" update hr_dept set fulldeptname='/'+@pagename, path='." + o + ".' where id=" + o,
+                    new System.Data.SqlClient.SqlParameter[] { new System.Data.SqlClient.SqlParameter("@pagename", pagename) });
 
             }
             else
@@ -133,26 +134,43 @@ namespace profile.profile
             string origpath = "";
             string origfulldeptname = "";
             System.Data.SqlClient.SqlDataReader dr = DBHelper.Instance.ExeDataReader(@"select path, fulldeptname from hr_dept where id=" + int.Parse(treeid));
-            dr.Read();
-            origpath = dr["path"].ToString();
-            origfulldeptname = dr["fulldeptname"].ToString();
-            dr.Close();
+            try
+            {
+                dr.Read();
+                origpath = dr["path"].ToString();
+                origfulldeptname = dr["fulldeptname"].ToString();
+            }
+            finally
+            {
+                dr.Close();
+            }
 
             string newpath = "";
             string newfulldeptname = "";
             if (ddl_parentname.SelectedItem.Value != "0")
             {
                 dr = DBHelper.Instance.ExeDataReader(@"select path,fulldeptname from hr_dept where id=" + int.Parse(ddl_parentname.SelectedItem.Value));
-                dr.Read();
-                newpath = dr["path"].ToString();
-                newfulldeptname = dr["fulldeptname"].ToString();
-                dr.Close();
+                try
+                {
+                    dr.Read();
+                    newpath = dr["path"].ToString();
+                    newfulldeptname = dr["fulldeptname"].ToString();
+                }
+                finally
+                {
+                    dr.Close();
+                }
 
             }
             else
             {
                 newpath = ".";
                 newfulldeptname = "";
+            }
+            if (newpath.StartsWith(origpath))
+            {
+                Helper.Result(this, "无法将部门移动到它的下级部门中");
+                return;
             }
 
 
@@ -190,7 +208,7 @@ else
 begin
 /* 自己类别更新 */
  
-if(not exists( select * from hr_dept where pid=@newparentid and deptname=@newcatname ))
+if(not exists( select * from hr_dept where pid=@newparentid and deptname=@newcatname and id<>@currentid ))
  begin
     update hr_dept set deptname=@newcatname, orderid=@orderid where id=@currentid
    select 1  
@@ -200,7 +218,7 @@ if(not exists( select * from hr_dept where pid=@newparentid and deptname=@newcat
 
 begin
     update hr_dept set   orderid=@orderid   where id=@currentid
-select 1
+select -1
 end
  
 end
@@ -267,6 +285,12 @@ end
 
         protected void del_Click(object sender, EventArgs e)
         {
+            if (Convert.ToInt32(DBHelper.Instance.ExeScalar("select (select count(*) from hr_dept where pid=@id) + (select count(*) from hr_profiles where deptid=@id)", new System.Data.SqlClient.SqlParameter[] {
+                new System.Data.SqlClient.SqlParameter("@id", treeid)})) > 0)
+            {
+                Helper.Result(this, "请先删除或移走下级部门和部门中的人员");
+                return;
+            }
             DBHelper.Instance.ExeNonquery("delete from hr_dept where id=@id", new System.Data.SqlClient.SqlParameter[] {
                 new System.Data.SqlClient.SqlParameter("@id", treeid)});
             this.Page.RegisterStartupScript("pop", "<script>alert('操作成功');parent.location.href='dept_list.aspx';</script>");
