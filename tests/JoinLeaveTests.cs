@@ -81,6 +81,15 @@ public class JoinLeaveTests
         Assert.Equal(new[] { "1" }, Row(html, Y + "-3"));
         Assert.Equal(new[] { "" }, Row(html, Y + "-4"));
         Assert.Equal(new[] { "1" }, Row(html, Y + "-8"));
+        Assert.Contains(">R&amp;D</td>", Stat(site, "workyear", "R&D", "workyears=0-2年;"));
+
+        // a user who administers another department does not see this one's figures
+        string user = Make.Unique("u"), other = Make.Dept(site, Make.Unique("别部"));
+        string admin = Make.Staff(site, Make.Unique("部门管理员"), other, new Dictionary<string, string> { { "username", user } });
+        var otherAdmin = Site.SignedIn(user, Make.Password(site));
+        Make.Sql("insert into hr_deptadmin (uid, deptid) values (" + admin + ", " + other + ")");
+        Assert.Equal(new[] { "" }, Row(Stat(otherAdmin, "dept", dept, "types=leave"), Y.ToString()));
+
         foreach (string page in new[] { "workyear", "age", "dept", "province2", "reason" })
         {
             string filter = site.Get("profile/joinleave_" + page + ".aspx");

@@ -50,6 +50,7 @@ public class ReportTests
         Assert.Equal(3, Row(html, deptName));                  // only the staff in post
         Assert.Contains(today.ToString("yyyy年MM月"), html);
         Assert.True(Label(html, "lbl_joinin0") >= 2, "joins this month");
+        Assert.True(Label(html, "lbl_joinin") >= Label(html, "lbl_joinin0"), "joins this year");
         Assert.True(Label(html, "lbl_joinin2") >= 1, "joins two months ago");
         Assert.True(Label(html, "lbl_leave1") >= 1, "leaves last month");
         Assert.True(Label(html, "lbl_total") >= 3);

@@ -71,8 +71,8 @@ namespace profile.profile
             DataSet ds = Helper.GetCache(key, strSQL) as DataSet;
 
             lbl_total.Text = ds.Tables[0].Rows[0][0].ToString();
-            lbl_joinin.Text = ds.Tables[1].Rows[0][0].ToString();
-            lbl_leave.Text = ds.Tables[2].Rows[0][0].ToString();
+            lbl_joinin.Text = ds.Tables[2].Rows[0][0].ToString();
+            lbl_leave.Text = ds.Tables[1].Rows[0][0].ToString();
 
             dl_people.DataSource = ds.Tables[3];
             dl_people.DataBind();

@@ -76,7 +76,7 @@ namespace profile.profile.ajax_profile_leavejoin
  COUNT(*) count, 
  DATEDIFF(year,joinin,leavedate) as workyear,
   convert(char(4),datepart (year, leavedate))+'-'+ convert(char(4),datepart (month, leavedate))  as month  
-  from hr_profiles  where status='离职'
+  from hr_profiles  where status='离职' " + ProfileHelper.GetMyDeptFilter() + @"
    group by dept, 
     DATEDIFF(year,joinin,leavedate)  ,
    convert(char(4),datepart (year, leavedate))+'-'+ convert(char(4),datepart (month, leavedate))  ";
@@ -104,7 +104,7 @@ namespace profile.profile.ajax_profile_leavejoin
                 {
                     HtmlControls.HtmlTableCell cell = new System.Web.UI.HtmlControls.HtmlTableCell();
                     cell.ColSpan = yearcol;
-                    cell.Controls.Add(new LiteralControl(deptArr[i]));
+                    cell.Controls.Add(new LiteralControl(HttpUtility.HtmlEncode(deptArr[i])));
                     row.Cells.Add(cell);
                 }
             }
@@ -125,7 +125,7 @@ namespace profile.profile.ajax_profile_leavejoin
                     for (int j = 0; j < yearcol; j++)
                     {
                         HtmlControls.HtmlTableCell cell = new System.Web.UI.HtmlControls.HtmlTableCell();
-                        cell.Controls.Add(new LiteralControl(yearArr[j]));
+                        cell.Controls.Add(new LiteralControl(HttpUtility.HtmlEncode(yearArr[j])));
                         row2.Cells.Add(cell);
                     }
                 }
@@ -211,7 +211,7 @@ namespace profile.profile.ajax_profile_leavejoin
 
             string sql = "";
             sql = " select dept,COUNT(*) count, DATEDIFF(year,joinin,leavedate) as workyear, "
-            + " DATENAME(YEAR,leavedate) as year  from hr_profiles  where status='离职' and leavedate>='" + fromdate + "' and leavedate<='" + todate + "' group by dept,DATEDIFF(year,joinin,leavedate), DATENAME(YEAR,leavedate)   ";
+            + " DATENAME(YEAR,leavedate) as year  from hr_profiles  where status='离职' and leavedate>='" + fromdate + "' and leavedate<='" + todate + "' " + ProfileHelper.GetMyDeptFilter() + " group by dept,DATEDIFF(year,joinin,leavedate), DATENAME(YEAR,leavedate)   ";
             DataTable dt = DBHelper.Instance.ExeDataSet(sql).Tables[0];
 
 
@@ -236,7 +236,7 @@ namespace profile.profile.ajax_profile_leavejoin
                 {
                     HtmlControls.HtmlTableCell cell = new System.Web.UI.HtmlControls.HtmlTableCell();
                     cell.ColSpan = yearcol;
-                    cell.Controls.Add(new LiteralControl(deptArr[i]));
+                    cell.Controls.Add(new LiteralControl(HttpUtility.HtmlEncode(deptArr[i])));
                     row.Cells.Add(cell);
                 }
             }
@@ -257,7 +257,7 @@ namespace profile.profile.ajax_profile_leavejoin
                     for (int j = 0; j < yearcol; j++)
                     {
                         HtmlControls.HtmlTableCell cell = new System.Web.UI.HtmlControls.HtmlTableCell();
-                        cell.Controls.Add(new LiteralControl(yearArr[j]));
+                        cell.Controls.Add(new LiteralControl(HttpUtility.HtmlEncode(yearArr[j])));
                         row2.Cells.Add(cell);
                     }
                 }

@@ -36,7 +36,7 @@ namespace profile.profile.ajax_profile_leavejoin
             lbl_title.Text = "员工" + year1 + "~" + year2 + " 人员" + name + "数量统计";
             string[] deptArr = Split(Request["depts"]), itemArr = Split(items);
 
-            string sql = " select dept, " + datecol + " as statdate" + cols + " from hr_profiles where " + where
+            string sql = " select dept, " + datecol + " as statdate" + cols + " from hr_profiles where " + where + ProfileHelper.GetMyDeptFilter()
                 + " and " + datecol + ">='" + fromdate.ToString("yyyy-MM-dd") + "' and " + datecol + "<'" + todate.ToString("yyyy-MM-dd") + "' ";
             DataRow[] rows = DBHelper.Instance.ExeDataSet(sql).Tables[0].Rows.Cast<DataRow>().ToArray();
 
