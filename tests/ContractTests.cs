@@ -44,6 +44,7 @@ public class ContractTests
         Assert.Equal(no, search(new[] { "txt_username", "", "txt_contractno", no }));
         Assert.Equal(no + "B", search(new[] { "txt_contractno", "", "txt_username", name, "ddl_state", "终止" }));
         Assert.Equal(no + "B", search(new[] { "ddl_state", "", "txt_expireto", DateTime.Today.AddDays(10).ToString("yyyy-MM-dd") }));
+        Assert.Equal(no + "B," + no, search(new[] { "txt_expireto", "下个月" }));   // not a date: no end-date filter
     }
 
     [Fact]

@@ -46,19 +46,27 @@ public class StaffListTests
         var site = Site.SignedIn();
         string dept = Make.Dept(site, Make.Unique("采购部"));
         string a = Make.Unique("丁"), b = Make.Unique("戊");
-        Make.Staff(site, a, dept);
-        Make.Staff(site, b, dept);
-        site.Get("profile/staff_staff_list.aspx");
-        site.Post(new Dictionary<string, string> { { "txt_dept_key", dept }, { "txt_displayname", a }, { "export", "导出" } });
-        Assert.Matches("/profile/temp/\\d+\\.xlsx$", site.Url);
-        byte[] xlsx = site.GetBytes(site.Url);
-        Assert.Equal("PK", Encoding.ASCII.GetString(xlsx, 0, 2));
-        var text = new StringBuilder();
-        using (var zip = new ZipArchive(new MemoryStream(xlsx)))
-            foreach (var entry in zip.Entries)
-                using (var reader = new StreamReader(entry.Open())) text.Append(reader.ReadToEnd());
-        Assert.Contains(a, text.ToString());
-        Assert.DoesNotContain(b, text.ToString());
+        Make.Staff(site, a, dept, new Dictionary<string, string> { { "rbl_sex", "男" } });
+        Make.Staff(site, b, dept, new Dictionary<string, string> { { "rbl_sex", "女" } });
+        Func<string, string, string> export = (field, value) =>
+        {
+            site.Get("profile/staff_staff_list.aspx");
+            site.Post(new Dictionary<string, string> { { "txt_dept_key", dept }, { field, value }, { "export", "导出" } });
+            Assert.Matches("/profile/temp/\\d+\\.xlsx$", site.Url);
+            byte[] xlsx = site.GetBytes(site.Url);
+            Assert.Equal("PK", Encoding.ASCII.GetString(xlsx, 0, 2));
+            var text = new StringBuilder();
+            using (var zip = new ZipArchive(new MemoryStream(xlsx)))
+                foreach (var entry in zip.Entries)
+                    using (var reader = new StreamReader(entry.Open())) text.Append(reader.ReadToEnd());
+            return text.ToString();
+        };
+        string found = export("txt_displayname", a);
+        Assert.Contains(a, found);
+        Assert.DoesNotContain(b, found);
+        found = export("ddl_sex", "女");                          // the filters of the list, sex among them
+        Assert.Contains(b, found);
+        Assert.DoesNotContain(a, found);
     }
 
     static string Search(Site site, Dictionary<string, string> fields)

@@ -24,9 +24,14 @@ public class DBHelper
 
     public DataSet ExeDataSet(string sql)
     {
+        return ExeDataSet(sql, null);
+    }
+
+    public DataSet ExeDataSet(string sql, SqlParameter[] parameters)
+    {
         DataSet ds = new DataSet();
         using (SqlConnection con = new SqlConnection(Helper.GetCon()))
-        using (SqlDataAdapter da = new SqlDataAdapter(Command(con, sql, null)))
+        using (SqlDataAdapter da = new SqlDataAdapter(Command(con, sql, parameters)))
         {
             da.Fill(ds);
         }

@@ -57,9 +57,10 @@ namespace profile.profile
             {
                 sql += " and adddate>='" + txt_from.Text.Replace("'", "''") + "'";
             }
-            if (txt_to.Text != "")
+            DateTime to;
+            if (DateTime.TryParse(txt_to.Text, out to))
             {
-                sql += "  and adddate<'" + DateTime.Parse(txt_to.Text).AddDays(1) + "'";
+                sql += "  and adddate<'" + to.AddDays(1).ToString("yyyy-MM-dd") + "'";
             }
 
             sql += " order by id desc ";

@@ -289,6 +289,28 @@ namespace profile.profile
                 strSql += " and  ( joinin<='" + SafeSql(txt_joinin2.Text) + "' )";
             }
 
+            if (ddl_sex.SelectedIndex != 0)
+            {
+                strSql += " and  sex='" + SafeSql(ddl_sex.SelectedItem.Value) + "'";
+            }
+
+            if (txt_leavedate1.Text != "")
+            {
+                strSql += " and  leavedate>='" + SafeSql(txt_leavedate1.Text) + "' ";
+            }
+            if (txt_leavedate2.Text != "")
+            {
+                strSql += " and  ( leavedate<='" + SafeSql(txt_leavedate2.Text) + "' )";
+            }
+
+            if (txt_htend1.Text != "")
+            {
+                strSql += " and  htend>='" + SafeSql(txt_htend1.Text) + "' ";
+            }
+            if (txt_htend2.Text != "")
+            {
+                strSql += " and  ( htend<='" + SafeSql(txt_htend2.Text) + "' )";
+            }
 
             if (this.ddl_status.SelectedItem.Value != "")
             {

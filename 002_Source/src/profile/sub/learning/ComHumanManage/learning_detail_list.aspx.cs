@@ -40,9 +40,10 @@ namespace profile.profile
             {
                 sql += " and  datetime>='" + txt_from.Text.Replace("'", "''") + "' ";
             }
-            if (txt_to.Text != "")
+            DateTime to;
+            if (DateTime.TryParse(txt_to.Text, out to))
             {
-                sql += " and  ( datetime<'" + DateTime.Parse(txt_to.Text).AddDays(1) + "' )";
+                sql += " and  ( datetime<'" + to.AddDays(1).ToString("yyyy-MM-dd") + "' )";
             }
             sql += " order by id desc ";
             lv_lists.DataSource = DBHelper.Instance.ExeDataSet(sql);

@@ -42,14 +42,16 @@ namespace profile.profile
             }
             if (ddl_faceto.Text != "")
             {
-                sql += " and faceto like '%" + ddl_faceto.Text + "%' ";
+                sql += " and faceto like '%'+@faceto+'%' ";
             }
             if (ddl_coursetype.Text != "")
             {
-                sql += " and  coursetype='" + ddl_coursetype.Text + "' ";
+                sql += " and  coursetype=@coursetype ";
             }
             sql += " order by id desc ";
-            lv_lists.DataSource = DBHelper.Instance.ExeDataSet(sql);
+            lv_lists.DataSource = DBHelper.Instance.ExeDataSet(sql, new System.Data.SqlClient.SqlParameter[] {
+                new System.Data.SqlClient.SqlParameter("@faceto", ddl_faceto.Text),
+                new System.Data.SqlClient.SqlParameter("@coursetype", ddl_coursetype.Text)});
             lv_lists.DataBind();
         }
 

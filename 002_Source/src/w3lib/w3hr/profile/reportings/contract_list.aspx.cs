@@ -70,9 +70,10 @@ namespace profile.profile
             {
                 strSQL += " and contractname like '%" + txt_contractname.Text.Replace("'", "''") + "%' ";
             }
-            if (txt_expireto.Text != "")
+            DateTime expireto;
+            if (DateTime.TryParse(txt_expireto.Text, out expireto))
             {
-                strSQL += " and  ( endtime<'" + DateTime.Parse(txt_expireto.Text).AddDays(1) + "' )";
+                strSQL += " and  ( endtime<'" + expireto.AddDays(1).ToString("yyyy-MM-dd") + "' )";
             }
             if (ddl_state.SelectedItem.Value != "")
             {
