@@ -41,6 +41,7 @@ namespace profile.profile
             byte[] fileByteArray = new byte[fs.Length];
             fs.Read(fileByteArray, 0, fileByteArray.Length);
             fs.Close();
+            File.Delete(Server.MapPath(tempFile));
 
             Response.Clear();
             Response.AddHeader("content-disposition", "attachment; filename=" + (guid) + ".pdf");
@@ -53,11 +54,11 @@ namespace profile.profile
 
         public static string GetFullUrl(string url)
         {
-            if (HttpContext.Current.Request.Url.Port == 80)
+            if (HttpContext.Current.Request.Url.IsDefaultPort)
             {
-                return "http://" + HttpContext.Current.Request.Url.Host + AppHelper.GetAppPath() + url;
+                return HttpContext.Current.Request.Url.Scheme + "://" + HttpContext.Current.Request.Url.Host + AppHelper.GetAppPath() + url;
             }
-            return "http://" + HttpContext.Current.Request.Url.Host  + ":" + HttpContext.Current.Request.Url.Port + AppHelper.GetAppPath() + url;
+            return HttpContext.Current.Request.Url.Scheme + "://" + HttpContext.Current.Request.Url.Host  + ":" + HttpContext.Current.Request.Url.Port + AppHelper.GetAppPath() + url;
         }
 
 
