@@ -1,4 +1,6 @@
 using System;
+using System.Data.SqlClient;
+using System.Diagnostics;
 using System.IO;
 using System.Xml;
 using Xunit;
@@ -29,5 +31,31 @@ public class SetupTests
         // the site reaches the new database through the new login: the first account signs in
         var site = Site.SignedIn();
         Assert.Contains("当前用户：admin", site.Get("profile/default.aspx"));
+    }
+
+    [Fact]
+    public void EveryBatchOfTheScriptRunsPastAnEmptyOne()
+    {
+        // Setup once more, from a folder of its own, into a new database, with a script holding two GO lines in a row
+        string dir = Path.Combine(RunDir, "setup2"), app = Path.Combine(dir, "profile"), db = Make.Unique("db");
+        Directory.CreateDirectory(Path.Combine(app, "app_data"));
+        File.Copy(Path.Combine(WebRoot, "web.config"), Path.Combine(app, "web.config"), true);
+        File.WriteAllText(Path.Combine(app, "app_data", "profile.sql"), "CREATE TABLE t1 (id int)\nGO\nGO\nCREATE TABLE t2 (id int)\nGO\n");
+        string admin = "Data Source=127.0.0.1," + (Environment.GetEnvironmentVariable("SQLPORT") ?? "1433") + ";User ID=sa;Password=" + (Environment.GetEnvironmentVariable("SA_PASSWORD") ?? "Sa_Profile1");
+        string exe = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../001_Setup/bin/Setup.exe"));
+        var start = new ProcessStartInfo("mono", "\"" + exe + "\" \"" + admin + "\" " + db + " " + db + " Pw_" + db) { WorkingDirectory = dir, UseShellExecute = false, RedirectStandardOutput = true };
+        start.EnvironmentVariables["IIS_APPHOST_CONFIG"] = Path.Combine(dir, "applicationHost.config");
+        using (var setup = Process.Start(start))
+        {
+            string output = setup.StandardOutput.ReadToEnd();
+            setup.WaitForExit();
+            Assert.Contains("RunSql: done", output);
+            Assert.Equal(0, setup.ExitCode);
+        }
+        using (var con = new SqlConnection(admin + ";Initial Catalog=" + db))
+        {
+            con.Open();
+            Assert.Equal(0, new SqlCommand("select count(*) from t2", con).ExecuteScalar());
+        }
     }
 }

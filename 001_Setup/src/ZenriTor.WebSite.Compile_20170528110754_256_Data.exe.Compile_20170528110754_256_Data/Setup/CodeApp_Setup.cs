@@ -46,7 +46,7 @@ namespace Setup.Code
             try
             {
                 RegistryKey lm = Registry.LocalMachine;
-                RegistryKey dotnet = lm.OpenSubKey("SOFTWARE\\Microsoft\\NET Framework Setup\\NDP\\", true);
+                RegistryKey dotnet = lm.OpenSubKey("SOFTWARE\\Microsoft\\NET Framework Setup\\NDP\\");
 
                 if (ver == "v3.5")
                 {
@@ -127,14 +127,35 @@ namespace Setup.Code
 
             try
             {
-                System.Data.SqlClient.SqlConnection myConn = new System.Data.SqlClient.SqlConnection(conn);
-                System.Data.SqlClient.SqlCommand cmd = new System.Data.SqlClient.SqlCommand(s1);
-                cmd.Parameters.AddWithValue("@username", username ?? "");
-                cmd.Parameters.AddWithValue("@password", password ?? "");
-                cmd.Connection = myConn;
-                myConn.Open();
-                cmd.ExecuteNonQuery();
-                myConn.Close();
+                using (System.Data.SqlClient.SqlConnection myConn = new System.Data.SqlClient.SqlConnection(conn))
+                {
+                    System.Data.SqlClient.SqlCommand cmd = new System.Data.SqlClient.SqlCommand(s1);
+                    cmd.Parameters.AddWithValue("@username", username ?? "");
+                    cmd.Parameters.AddWithValue("@password", password ?? "");
+                    cmd.Connection = myConn;
+                    myConn.Open();
+                    cmd.ExecuteNonQuery();
+                    myConn.Close();
+                }
+            }
+            catch (Exception ex)
+            {
+                Common.WriteLog(ex.Message);
+                return;   // 没有登录名, 授权无从谈起
+            }
+
+
+            try
+            {
+                using (System.Data.SqlClient.SqlConnection myConn = new System.Data.SqlClient.SqlConnection(conn))
+                {
+                    System.Data.SqlClient.SqlCommand cmd = new System.Data.SqlClient.SqlCommand(s2);
+                    cmd.Parameters.AddWithValue("@username", username ?? "");
+                    cmd.Connection = myConn;
+                    myConn.Open();
+                    cmd.ExecuteNonQuery();
+                    myConn.Close();
+                }
             }
             catch (Exception ex)
             {
@@ -144,29 +165,15 @@ namespace Setup.Code
 
             try
             {
-                System.Data.SqlClient.SqlConnection myConn = new System.Data.SqlClient.SqlConnection(conn);
-                System.Data.SqlClient.SqlCommand cmd = new System.Data.SqlClient.SqlCommand(s2);
-                cmd.Parameters.AddWithValue("@username", username ?? "");
-                cmd.Connection = myConn;
-                myConn.Open();
-                cmd.ExecuteNonQuery();
-                myConn.Close();
-            }
-            catch (Exception ex)
-            {
-                Common.WriteLog(ex.Message);
-            }
-
-
-            try
-            {
-                System.Data.SqlClient.SqlConnection myConn = new System.Data.SqlClient.SqlConnection(conn);
-                System.Data.SqlClient.SqlCommand cmd = new System.Data.SqlClient.SqlCommand(s3);
-                cmd.Parameters.AddWithValue("@username", username ?? "");
-                cmd.Connection = myConn;
-                myConn.Open();
-                cmd.ExecuteNonQuery();
-                myConn.Close();
+                using (System.Data.SqlClient.SqlConnection myConn = new System.Data.SqlClient.SqlConnection(conn))
+                {
+                    System.Data.SqlClient.SqlCommand cmd = new System.Data.SqlClient.SqlCommand(s3);
+                    cmd.Parameters.AddWithValue("@username", username ?? "");
+                    cmd.Connection = myConn;
+                    myConn.Open();
+                    cmd.ExecuteNonQuery();
+                    myConn.Close();
+                }
             }
             catch (Exception ex)
             {

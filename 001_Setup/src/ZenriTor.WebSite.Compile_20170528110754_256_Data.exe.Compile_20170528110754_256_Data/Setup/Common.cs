@@ -115,13 +115,15 @@ namespace Setup
             string sql = string.Format("EXEC msdb.dbo.sp_delete_database_backuphistory @database_name = @dbname; ALTER DATABASE [{0}] SET SINGLE_USER WITH ROLLBACK IMMEDIATE; DROP DATABASE [{0}]", (dbname ?? "").Replace("]", "]]"));
             try
             {
-                System.Data.SqlClient.SqlConnection myConn = new System.Data.SqlClient.SqlConnection(conn);
-                System.Data.SqlClient.SqlCommand cmd = new System.Data.SqlClient.SqlCommand(sql);
-                cmd.Parameters.AddWithValue("@dbname", dbname ?? "");
-                cmd.Connection = myConn;
-                myConn.Open();
-                cmd.ExecuteNonQuery();
-                myConn.Close();
+                using (System.Data.SqlClient.SqlConnection myConn = new System.Data.SqlClient.SqlConnection(conn))
+                {
+                    System.Data.SqlClient.SqlCommand cmd = new System.Data.SqlClient.SqlCommand(sql);
+                    cmd.Parameters.AddWithValue("@dbname", dbname ?? "");
+                    cmd.Connection = myConn;
+                    myConn.Open();
+                    cmd.ExecuteNonQuery();
+                    myConn.Close();
+                }
                
             }
             catch (Exception ex)
@@ -140,12 +142,14 @@ namespace Setup
             try
             {
          
-                System.Data.SqlClient.SqlConnection myConn = new System.Data.SqlClient.SqlConnection(conn);
-                System.Data.SqlClient.SqlCommand cmd = new System.Data.SqlClient.SqlCommand(sql);
-                cmd.Connection = myConn;
-                myConn.Open();
-                cmd.ExecuteNonQuery();
-                myConn.Close();
+                using (System.Data.SqlClient.SqlConnection myConn = new System.Data.SqlClient.SqlConnection(conn))
+                {
+                    System.Data.SqlClient.SqlCommand cmd = new System.Data.SqlClient.SqlCommand(sql);
+                    cmd.Connection = myConn;
+                    myConn.Open();
+                    cmd.ExecuteNonQuery();
+                    myConn.Close();
+                }
              
                 return true;
             }
@@ -277,6 +281,8 @@ namespace Setup
                             sb.AppendLine(line);
                         }
 
+                        if (sb.ToString().Trim() == "")
+                            continue;   // 连续两个 GO 之间没有语句
                         cmd.CommandText = sb.ToString();
                         cmd.CommandTimeout = 30000;
                         cmd.ExecuteNonQuery();

@@ -32,8 +32,9 @@ namespace Setup
                     manager.CommitChanges();
                 }
             }
-            catch
-            { 
+            catch (Exception ex)
+            {
+                Common.WriteLog(ex.Message);
             }
         }
 
@@ -47,11 +48,13 @@ namespace Setup
         {
             try
             {
-                ServerManager serverManager = new ServerManager();
-                Site site = serverManager.Sites["Default Web Site"];
-                Application application = site.Applications["/" + vDirName];
-                site.Applications.Remove(application);
-                serverManager.CommitChanges();
+                using (ServerManager serverManager = new ServerManager())
+                {
+                    Site site = serverManager.Sites["Default Web Site"];
+                    Application application = site.Applications["/" + vDirName];
+                    site.Applications.Remove(application);
+                    serverManager.CommitChanges();
+                }
                 return true;
 
             }
@@ -71,10 +74,12 @@ namespace Setup
         {
             try
             {
-                ServerManager serverManager = new ServerManager();
-                Site site = serverManager.Sites["Default Web Site"];
-                site.Applications.Add("/" + vdir, phydir);
-                serverManager.CommitChanges();
+                using (ServerManager serverManager = new ServerManager())
+                {
+                    Site site = serverManager.Sites["Default Web Site"];
+                    site.Applications.Add("/" + vdir, phydir);
+                    serverManager.CommitChanges();
+                }
                 return true;
             }
             catch (Exception ex)
@@ -93,11 +98,12 @@ namespace Setup
         {
             try
             {
-                ServerManager serverManager = new ServerManager();
-                ApplicationPool ap = serverManager.ApplicationPools[appPoolName];
-                serverManager.ApplicationPools.Remove(ap);
-                serverManager.CommitChanges();
-
+                using (ServerManager serverManager = new ServerManager())
+                {
+                    ApplicationPool ap = serverManager.ApplicationPools[appPoolName];
+                    serverManager.ApplicationPools.Remove(ap);
+                    serverManager.CommitChanges();
+                }
             }
             catch (Exception ex)
             {
@@ -114,14 +120,16 @@ namespace Setup
             DeleteAppPool(appPoolName);
             try
             {
-                ServerManager serverManager = new ServerManager();
-                serverManager.ApplicationPools.Add(appPoolName);
-                ApplicationPool newAP = serverManager.ApplicationPools[appPoolName];
-                newAP.ManagedPipelineMode = ManagedPipelineMode.Integrated;
-                newAP.Enable32BitAppOnWin64 = true;
-                newAP.ManagedRuntimeVersion = "v4.0";
-                serverManager.CommitChanges();
-                newAP.Recycle();
+                using (ServerManager serverManager = new ServerManager())
+                {
+                    serverManager.ApplicationPools.Add(appPoolName);
+                    ApplicationPool newAP = serverManager.ApplicationPools[appPoolName];
+                    newAP.ManagedPipelineMode = ManagedPipelineMode.Integrated;
+                    newAP.Enable32BitAppOnWin64 = true;
+                    newAP.ManagedRuntimeVersion = "v4.0";
+                    serverManager.CommitChanges();
+                    newAP.Recycle();
+                }
             }
             catch (Exception ex)
             {
@@ -137,11 +145,13 @@ namespace Setup
         {
             try
             {
-                ServerManager serverManager = new ServerManager();  
-                Site site = serverManager.Sites["Default Web Site"];
-                Application vdirObj = site.Applications["/"+vdir];
-                vdirObj.ApplicationPoolName = appPoolName;
-                serverManager.CommitChanges();
+                using (ServerManager serverManager = new ServerManager())
+                {
+                    Site site = serverManager.Sites["Default Web Site"];
+                    Application vdirObj = site.Applications["/"+vdir];
+                    vdirObj.ApplicationPoolName = appPoolName;
+                    serverManager.CommitChanges();
+                }
             }
             catch (Exception ex)
             {
