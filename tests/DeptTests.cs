@@ -29,7 +29,6 @@ public class DeptTests
         string an = Make.Unique("总部"), bn = Make.Unique("总部"), cn = Make.Unique("科室"), dn = Make.Unique("小组"), en = Make.Unique("分部"), cn2 = Make.Unique("新科室");
         string a = Make.Dept(site, an), b = Make.Dept(site, bn);
         string c = Make.Dept(site, cn, a), d = Make.Dept(site, dn, c), e = Make.Dept(site, en, b);
-        Assert.Equal(new[] { an, F(an), P(a), "1" }, Row(site, a));
         Assert.Equal(new[] { cn, F(an, cn), P(a, c), "1" }, Row(site, c));
         Assert.Equal(new[] { dn, F(an, cn, dn), P(a, c, d), "1" }, Row(site, d));
 

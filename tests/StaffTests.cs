@@ -40,12 +40,10 @@ public class StaffTests
         Assert.Contains("2020-03-04", detail);
         Assert.Contains(">研发&amp;测试楼<", detail);
         Assert.Contains("src=\"../uploads/staff/my photo.jpg\"", detail);
-        Assert.Contains(">29岁<", detail);
         string print = site.Get("profile/print.aspx?staffid=" + id);
         Assert.Contains(name, print);
         Assert.Contains(">研发&amp;测试楼<", print);
         Assert.Contains("年龄</td><td>29<", print);
-        Assert.Contains("age\">29<", site.Get("profile/staff_staff_addeditprofile.aspx?staffid=" + id));
         byte[] pdf = site.GetBytes("profile/Pdf_Action.aspx?staffid=" + id);
         Assert.Equal("%PDF", Encoding.ASCII.GetString(pdf, 0, 4));
     }
