@@ -37,7 +37,7 @@ public class SetupTests
     public void EveryBatchOfTheScriptRunsPastAnEmptyOne()
     {
         // Setup once more, from a folder of its own, into a new database, with a script holding two GO lines in a row
-        string dir = Path.Combine(RunDir, "setup2"), app = Path.Combine(dir, "profile"), db = Make.Unique("db");
+        string db = Make.Unique("db"), dir = Path.Combine(RunDir, db), app = Path.Combine(dir, "profile");
         Directory.CreateDirectory(Path.Combine(app, "app_data"));
         File.Copy(Path.Combine(WebRoot, "web.config"), Path.Combine(app, "web.config"), true);
         File.WriteAllText(Path.Combine(app, "app_data", "profile.sql"), "CREATE TABLE t1 (id int)\nGO\nGO\nCREATE TABLE t2 (id int)\nGO\n");
