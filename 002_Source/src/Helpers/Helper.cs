@@ -53,6 +53,13 @@ public class Helper
         return o;
     }
 
+    /// <summary>Age in whole years today: one less until this year's birthday has come.</summary>
+    public static int Age(DateTime birthday)
+    {
+        int years = DateTime.Today.Year - birthday.Year;
+        return DateTime.Today < birthday.AddYears(years) ? years - 1 : years;
+    }
+
     /// <summary>The years from five years ago to next year.</summary>
     public static void InitYear(DropDownList ddl)
     {

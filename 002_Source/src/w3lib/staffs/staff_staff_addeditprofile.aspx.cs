@@ -403,8 +403,7 @@ namespace learning.learning
 
                 if (dt_birthday.Text != "")
                 {
-                    DateTime birthday = DateTime.Parse(dt_birthday.Text);
-                    age.Text = (DateTime.Now.Year - birthday.Year - (DateTime.Today < birthday.AddYears(DateTime.Now.Year - birthday.Year) ? 1 : 0)) + "";
+                    age.Text = Helper.Age(DateTime.Parse(dt_birthday.Text)) + "";
                 }
             }
         }

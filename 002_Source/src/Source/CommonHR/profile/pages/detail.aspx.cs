@@ -60,7 +60,7 @@ namespace profile.profile
                                 var dt = System.DateTime.Parse(dt_birthday);
                                 if (dt.Year != 1900)
                                 {
-                                    age.Text = System.DateTime.Now.Year - dt.Year - (System.DateTime.Today < dt.AddYears(System.DateTime.Now.Year - dt.Year) ? 1 : 0) + "岁";
+                                    age.Text = Helper.Age(dt) + "岁";
                                 }
                             }
                         }

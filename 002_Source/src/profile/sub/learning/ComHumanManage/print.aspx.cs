@@ -91,8 +91,7 @@ namespace profile.profile
 
             try
             {
-                DateTime birthday = DateTime.Parse(ds.Tables[0].Rows[0]["birthday"].ToString());
-                int age = DateTime.Now.Year - birthday.Year - (DateTime.Today < birthday.AddYears(DateTime.Now.Year - birthday.Year) ? 1 : 0);
+                int age = Helper.Age(DateTime.Parse(ds.Tables[0].Rows[0]["birthday"].ToString()));
 
                 this.age.Text = age + "";
             }
