@@ -92,9 +92,8 @@ namespace profile.profile
             string filename = System.IO.Path.GetFileName(FileUpload1.PostedFile.FileName);
             string fileExt = System.IO.Path.GetExtension(FileUpload1.PostedFile.FileName).Replace(".", "");
             string uploadby = samaccount;
-            Byte[] MyHistory = new Byte[length];
+            Byte[] MyHistory = new System.IO.BinaryReader(FileUpload1.PostedFile.InputStream).ReadBytes(length);
             float dbsize = length / 1024.0f;
-            MyHistory = new System.IO.BinaryReader(FileUpload1.PostedFile.InputStream).ReadBytes(length);
             SqlConnection con = new SqlConnection(Helper.GetCon());
             SqlCommand cmd = new SqlCommand();
             cmd.Connection = con;

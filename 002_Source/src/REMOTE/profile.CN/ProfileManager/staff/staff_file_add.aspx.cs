@@ -57,10 +57,9 @@ namespace profile.profile
             string docno = "";
             string ext2 = Path.GetExtension(FileUpload1.PostedFile.FileName).Replace(".", "");
             string samaccount = created;
-            Byte[] history = new Byte[length];
+            Byte[] history = new BinaryReader(FileUpload1.PostedFile.InputStream).ReadBytes(length);
 
             double docsize = length / 1024f;  //换算成KB
-            history = new BinaryReader(FileUpload1.PostedFile.InputStream).ReadBytes(length);
 
             SqlConnection myConnection = new SqlConnection();
             SqlCommand myCommand = new SqlCommand();
