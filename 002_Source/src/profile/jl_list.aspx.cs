@@ -3,11 +3,8 @@ using System.Linq;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using Common;
 using System.Data;
 using System.Data.SqlClient;
-using Lib.Helper;
-using Lib.Reflection;
 
 
 namespace profile.profile

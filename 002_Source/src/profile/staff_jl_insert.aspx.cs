@@ -3,9 +3,7 @@ using System.Data;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using Common;
 using System.Data.SqlClient;
-using Lib.Helper;
 
 namespace profile.profile
 {
