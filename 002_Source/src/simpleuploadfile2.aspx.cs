@@ -55,10 +55,10 @@ public class SimpleUpload : System.Web.UI.Page
                 staffcode = Path.GetFileName(Server.UrlDecode(Request.QueryString["staffcode"]+".jpg").Replace('\\', '/'));
                 //按月份来创建文件夹
                 realurl = "../uploads/" + DateTime.Now.ToString("yyyy-MM") + "/";
-                string ImageUrl = System.Web.HttpContext.Current.Server.MapPath(realurl);
-                if (!System.IO.Directory.Exists(ImageUrl))
+                string imagePath = System.Web.HttpContext.Current.Server.MapPath(realurl);
+                if (!System.IO.Directory.Exists(imagePath))
                 {
-                    System.IO.Directory.CreateDirectory(ImageUrl);
+                    System.IO.Directory.CreateDirectory(imagePath);
                 }
 
                 ImgHelper.MakeSmallImg(tempurl, realurl + staffcode + ".jpg", 1000, 800);

@@ -76,9 +76,9 @@ namespace profile.profile
 
 
 
-            string sql_ = " select pid,deptname,id from hr_dept order by path asc ";
+            string sql = " select pid,deptname,id from hr_dept order by path asc ";
 
-            DataSet ds = DBHelper.Instance.ExeDataSet(sql_);
+            DataSet ds = DBHelper.Instance.ExeDataSet(sql);
             return ds.Tables[0];
         }
 

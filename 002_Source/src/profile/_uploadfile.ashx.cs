@@ -26,13 +26,13 @@ namespace profile.profile
         private void SaveFile(string vPath = "~/uploads/staff/")
         {
             string fileName = DateTime.Now.ToString("yyyyMMddHHmmss") + Guid.NewGuid().ToString("N").Substring(0, 8) + ".jpg";
-            string PathUrl = HttpContext.Current.Server.MapPath(vPath);
+            string path = HttpContext.Current.Server.MapPath(vPath);
 
-            if (!System.IO.Directory.Exists(PathUrl))
-                System.IO.Directory.CreateDirectory(PathUrl);
+            if (!System.IO.Directory.Exists(path))
+                System.IO.Directory.CreateDirectory(path);
 
             HttpFileCollection filesCollection = HttpContext.Current.Request.Files;
-            string saveFilePath = PathUrl + fileName;
+            string saveFilePath = path + fileName;
             filesCollection[0].SaveAs(saveFilePath);
 
             //输出jsonrpc

@@ -87,11 +87,11 @@ namespace profile.profile
 
 
         //获取合同状态成不同颜色
-        public string Warning(object stractStatus,object endDate)
+        public string Warning(object contractStatus,object endDate)
         {
             try
             {
-                if (stractStatus.ToString() == "有效")
+                if (contractStatus.ToString() == "有效")
                 {
 
                     if (DateTime.Today.AddDays(3) > DateTime.Parse(endDate.ToString()))

@@ -77,7 +77,7 @@ namespace profile.profile
 
         protected void add_Click(object sender, EventArgs e)
         {
-            string pagename = txt_deptname.Text;
+            string deptname = txt_deptname.Text;
             string parentid = ddl_parentname.SelectedItem.Value;
             string orderid = txt_orderid.Text;
             Session["pid"] = parentid;
@@ -85,17 +85,17 @@ namespace profile.profile
 
             System.Data.SqlClient.SqlParameter p = new System.Data.SqlClient.SqlParameter("@id", System.Data.SqlDbType.Int);
             p.Direction = System.Data.ParameterDirection.Output;
-            string sql = "insert into hr_dept(deptname,pid,orderid) values(@pagename,@parentid,@orderid)  select scope_identity();";
+            string sql = "insert into hr_dept(deptname,pid,orderid) values(@deptname,@parentid,@orderid)  select scope_identity();";
             System.Data.SqlClient.SqlParameter[] parameters = {
-                                                            new System.Data.SqlClient.SqlParameter("@pagename", pagename),
+                                                            new System.Data.SqlClient.SqlParameter("@deptname", deptname),
                                                             new System.Data.SqlClient.SqlParameter("@ParentID", parentid),
                                                               new System.Data.SqlClient.SqlParameter("@orderid", orderid), p                                                           
                                                             };
             object o = DBHelper.Instance.ExeScalar(sql, parameters);
             if (parentid == "0")
             {
-                DBHelper.Instance.ExeNonquery(" update hr_dept set fulldeptname='/'+@pagename, path='." + o + ".' where id=" + o,
-                    new System.Data.SqlClient.SqlParameter[] { new System.Data.SqlClient.SqlParameter("@pagename", pagename) });
+                DBHelper.Instance.ExeNonquery(" update hr_dept set fulldeptname='/'+@deptname, path='." + o + ".' where id=" + o,
+                    new System.Data.SqlClient.SqlParameter[] { new System.Data.SqlClient.SqlParameter("@deptname", deptname) });
 
             }
             else
@@ -105,10 +105,10 @@ namespace profile.profile
                       declare @path nvarchar(200)   
                       declare @fulldeptname nvarchar(1000)
                       select @path=path, @fulldeptname=fulldeptname from hr_dept where id=@parentid ;
-                      update hr_dept set path=@path+'" + o + @".', fulldeptname=@fulldeptname+'/'+@pagename where id=" + o,
+                      update hr_dept set path=@path+'" + o + @".', fulldeptname=@fulldeptname+'/'+@deptname where id=" + o,
                     new System.Data.SqlClient.SqlParameter[] {
                         new System.Data.SqlClient.SqlParameter("@parentid", parentid),
-                        new System.Data.SqlClient.SqlParameter("@pagename", pagename)});
+                        new System.Data.SqlClient.SqlParameter("@deptname", deptname)});
 
             }
             this.Page.RegisterStartupScript("pop", "<script>alert('操作成功');parent.location.href='dept_list.aspx';</script>");
@@ -122,7 +122,7 @@ namespace profile.profile
         protected void edit_Click(object sender, EventArgs e)
         {
 
-            string catname = txt_deptname.Text;
+            string deptname = txt_deptname.Text;
             string parentid = ddl_parentname.SelectedItem == null ? "0" : ddl_parentname.SelectedItem.Value;
             string orderid = txt_orderid.Text == "" ? "0" : txt_orderid.Text;
             Session["pid"] = parentid;
@@ -145,16 +145,16 @@ namespace profile.profile
                 dr.Close();
             }
 
-            string newpath = "";
-            string newfulldeptname = "";
+            string parentpath = "";
+            string parentfulldeptname = "";
             if (ddl_parentname.SelectedItem.Value != "0")
             {
                 dr = DBHelper.Instance.ExeDataReader(@"select path,fulldeptname from hr_dept where id=" + int.Parse(ddl_parentname.SelectedItem.Value));
                 try
                 {
                     dr.Read();
-                    newpath = dr["path"].ToString();
-                    newfulldeptname = dr["fulldeptname"].ToString();
+                    parentpath = dr["path"].ToString();
+                    parentfulldeptname = dr["fulldeptname"].ToString();
                 }
                 finally
                 {
@@ -164,10 +164,10 @@ namespace profile.profile
             }
             else
             {
-                newpath = ".";
-                newfulldeptname = "";
+                parentpath = ".";
+                parentfulldeptname = "";
             }
-            if (newpath.StartsWith(origpath))
+            if (parentpath.StartsWith(origpath))
             {
                 Helper.Result(this, "无法将部门移动到它的下级部门中");
                 return;
@@ -175,25 +175,25 @@ namespace profile.profile
 
 
             System.Data.SqlClient.SqlParameter[] parameters = { 
-                                                                            new System.Data.SqlClient.SqlParameter("@newcatname", catname),
+                                                                            new System.Data.SqlClient.SqlParameter("@newdeptname", deptname),
                                                                             new System.Data.SqlClient.SqlParameter("@newparentid", parentid),
                                                                              new System.Data.SqlClient.SqlParameter("@orderid", orderid),                                                           
                                                                             new System.Data.SqlClient.SqlParameter("@currentid", treeid)};
 
-            string sql_ = @"
+            string sql = @"
                 
  
 declare @parentid int
-declare @pagename nvarchar(500)
+declare @deptname nvarchar(500)
   
 
-select @pagename=deptname, @parentid=pid from hr_dept where id=@currentid
+select @deptname=deptname, @parentid=pid from hr_dept where id=@currentid
 
 if(@parentid!=@newparentid)
  begin
- if(not exists( select * from hr_dept where pid=@newparentid and deptname=@newcatname))
+ if(not exists( select * from hr_dept where pid=@newparentid and deptname=@newdeptname))
   begin
-    update hr_dept set deptname=@newcatname,pid=@newparentid ,orderid=@orderid    where id=@currentid
+    update hr_dept set deptname=@newdeptname,pid=@newparentid ,orderid=@orderid    where id=@currentid
   select 1  
   end
  else
@@ -208,9 +208,9 @@ else
 begin
 /* 自己类别更新 */
  
-if(not exists( select * from hr_dept where pid=@newparentid and deptname=@newcatname and id<>@currentid ))
+if(not exists( select * from hr_dept where pid=@newparentid and deptname=@newdeptname and id<>@currentid ))
  begin
-    update hr_dept set deptname=@newcatname, orderid=@orderid where id=@currentid
+    update hr_dept set deptname=@newdeptname, orderid=@orderid where id=@currentid
    select 1  
 
  end
@@ -224,7 +224,7 @@ end
 end
  
    ";
-            object o = DBHelper.Instance.ExeScalar(sql_, parameters);
+            object o = DBHelper.Instance.ExeScalar(sql, parameters);
 
 
             if (o == DBNull.Value || o == null)
@@ -237,23 +237,23 @@ end
             {
                 if (int.Parse(o.ToString()) > 0)
                 {
-                    string newpath_ = newpath + treeid + ".";
-                    string newfulldeptname_ = newfulldeptname + "/" + catname;
+                    string newpath = parentpath + treeid + ".";
+                    string newfulldeptname = parentfulldeptname + "/" + deptname;
 
                     string sql1 = @" update hr_dept set   path=@newpath+substring(path,len(@origpath)+1,200), fulldeptname=@newfulldeptname+substring(fulldeptname,len(@origfulldeptname)+1,1000) where path like @origpath+'%' ";
 
                     DBHelper.Instance.ExeNonquery(sql1, new System.Data.SqlClient.SqlParameter[] {
                         new System.Data.SqlClient.SqlParameter("@origpath", origpath),
-                        new System.Data.SqlClient.SqlParameter("@newpath", newpath_),
+                        new System.Data.SqlClient.SqlParameter("@newpath", newpath),
                         new System.Data.SqlClient.SqlParameter("@origfulldeptname", origfulldeptname),
-                        new System.Data.SqlClient.SqlParameter("@newfulldeptname", newfulldeptname_)});
+                        new System.Data.SqlClient.SqlParameter("@newfulldeptname", newfulldeptname)});
 
 
                     string sql2 = @" update hr_dept set path=@newpath, fulldeptname=@newfulldeptname where id=@id";
 
                     DBHelper.Instance.ExeNonquery(sql2, new System.Data.SqlClient.SqlParameter[] {
-                        new System.Data.SqlClient.SqlParameter("@newpath", newpath_),
-                        new System.Data.SqlClient.SqlParameter("@newfulldeptname", newfulldeptname_),
+                        new System.Data.SqlClient.SqlParameter("@newpath", newpath),
+                        new System.Data.SqlClient.SqlParameter("@newfulldeptname", newfulldeptname),
                         new System.Data.SqlClient.SqlParameter("@id", treeid)});
                     //update name in profile
                     string sql3 = " update hr_profiles set dept=@dept where deptid=@deptid";

@@ -29,10 +29,9 @@ namespace profile.profile
                 ddl_frommonth.Visible = false;
                 ddl_tomonth.Visible = false;
 
-                string[] p2 = File.ReadAllLines(Server.MapPath("~/app_data/province2.txt"));
+                string[] provinces = File.ReadAllLines(Server.MapPath("~/app_data/province2.txt"));
 
-                var p3 = p2.OrderBy(p => p);
-                cb_province2.DataSource = p3;
+                cb_province2.DataSource = provinces.OrderBy(p => p);
                 cb_province2.DataBind();
             }
 

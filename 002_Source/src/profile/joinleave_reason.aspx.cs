@@ -28,10 +28,10 @@ namespace profile.profile
                 ddl_frommonth.Visible = false;
                 ddl_tomonth.Visible = false;
 
-                string[] p2 = File.ReadAllLines(Server.MapPath("~/app_data/leave_reason.txt"));
+                string[] reasons = File.ReadAllLines(Server.MapPath("~/app_data/leave_reason.txt"));
 
-                var zd = p2[0].Split(' ');
-                var bd = p2[1].Split(' ');
+                var zd = reasons[0].Split(' ');
+                var bd = reasons[1].Split(' ');
                 cb_zd.DataSource = zd;
                 cb_zd.DataBind();
 

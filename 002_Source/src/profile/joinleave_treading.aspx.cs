@@ -52,9 +52,9 @@ namespace profile.profile
 
             string dt = rbl_years.Text + "-" + month + "-1";
             string nexttime;
-            DateTime dateime = DateTime.Parse(dt);
-            dateime = dateime.AddMonths(1);
-            nexttime = dateime.ToString();
+            DateTime date = DateTime.Parse(dt);
+            date = date.AddMonths(1);
+            nexttime = date.ToString();
             DataTable dt_joinin = joinDs.Tables[0];
             DataView dv = new DataView(dt_joinin);
             dv.RowFilter = "  joinin>='" + dt + "' and joinin<'" + nexttime + "'";
@@ -65,11 +65,11 @@ namespace profile.profile
 
             string dt = rbl_years.Text + "-" + month + "-1";
             string nexttime;
-            DateTime dateime = DateTime.Parse(dt);
-            dateime = dateime.AddMonths(1);
-            nexttime = dateime.ToString();
-            DataTable dt_joinin = leaveDs.Tables[0];
-            DataView dv = new DataView(dt_joinin);
+            DateTime date = DateTime.Parse(dt);
+            date = date.AddMonths(1);
+            nexttime = date.ToString();
+            DataTable dt_leave = leaveDs.Tables[0];
+            DataView dv = new DataView(dt_leave);
             dv.RowFilter = "  leavedate>='" + dt + "' and leavedate<'" + nexttime + "'";
             return dv.Count;
         }

@@ -84,9 +84,9 @@ namespace profile.profile
             DataSet ds = GetData(dtNow);
             if (ds != null)
             {
-                DataTable users = ds.Tables[0];
-                DataTable leave = ds.Tables[1];
-                CountWeekAndDay(dtNow, users, leave);
+                DataTable courses = ds.Tables[0];
+                DataTable sessions = ds.Tables[1];
+                CountWeekAndDay(dtNow, courses, sessions);
 
             }
             lbl_y_m.Text = ddl_year.SelectedItem.Value + "-" + ViewState["month"];
@@ -131,14 +131,14 @@ namespace profile.profile
         /// 统计
         /// </summary>
         /// <param name="dt"></param>
-        private void CountWeekAndDay(DateTime dt, DataTable users, DataTable leave)
+        private void CountWeekAndDay(DateTime dt, DataTable courses, DataTable sessions)
         {
 
             string filter = "";
             string courseno = "";
             string faceto = "";
             string t = "";
-            int rowCount = users.Rows.Count;
+            int rowCount = courses.Rows.Count;
             int columnCount = DateTime.DaysInMonth(dt.Year, dt.Month) + 1;
 
             DateTime currmonthFirstday = DateTime.Parse(dt.Year + "-" + dt.Month + "-01");
@@ -195,16 +195,16 @@ namespace profile.profile
 
                             HtmlTableCell td = new HtmlTableCell();
                             td.Attributes.Add("class", "tbheader");
-                            td.Attributes.Add("data-courseno", users.Rows[r - 1]["courseno"].ToString());
-                            td.Controls.Add(new LiteralControl(users.Rows[r - 1]["coursename"].ToString()));
+                            td.Attributes.Add("data-courseno", courses.Rows[r - 1]["courseno"].ToString());
+                            td.Controls.Add(new LiteralControl(courses.Rows[r - 1]["coursename"].ToString()));
                             row.Cells.Add(td);
                         }
                         else
                         {
-                            courseno = users.Rows[r - 1]["courseno"].ToString();
+                            courseno = courses.Rows[r - 1]["courseno"].ToString();
                             filter = "  datetime= #" + currmonthFirstday.AddDays(c - 1) + "# ";
 
-                            DataView dv1 = new DataView(leave);
+                            DataView dv1 = new DataView(sessions);
                             dv1.RowFilter = " courseno='" + courseno + "' and  " + filter;
 
 

@@ -32,8 +32,8 @@ namespace Portal.Portal
         /// <param name="context"></param>
         /// <param name="id">附件后台编号</param>
         /// <param name="guid">文档GUID</param>
-        /// <param name="isOpenInBroswer">指示是否在浏览器打开</param>
-        public void ProcessDoc(HttpContext context, string id, string guid, bool isOpenInBroswer)
+        /// <param name="isOpenInBrowser">指示是否在浏览器打开</param>
+        public void ProcessDoc(HttpContext context, string id, string guid, bool isOpenInBrowser)
         {
             if (UserHelper.GetUserId == 0)
             {
@@ -66,7 +66,7 @@ namespace Portal.Portal
 
 
 
-                if (isOpenInBroswer)
+                if (isOpenInBrowser)
                 {
                     context.Response.AddHeader("Content-Disposition", "inline;filename=" + HttpUtility.UrlEncode(Encoding.UTF8.GetBytes(sqldr["filename"].ToString())));
                 }

@@ -138,7 +138,7 @@ namespace profile.profile.ajax_profile_leavejoin
             for (int k = 0; k < monthcount; k++)
             {
                 DateTime rowdate = fromdate.AddMonths(k);
-                string year = rowdate.ToString("yyyy-M");
+                string month = rowdate.ToString("yyyy-M");
 
                 HtmlControls.HtmlTableRow rowyear = new System.Web.UI.HtmlControls.HtmlTableRow();
                 for (int i = -1; i < deptcol; i++)
@@ -146,14 +146,13 @@ namespace profile.profile.ajax_profile_leavejoin
                     if (i == -1)
                     {
                         HtmlControls.HtmlTableCell cell = new System.Web.UI.HtmlControls.HtmlTableCell();
-                        cell.Controls.Add(new LiteralControl(year));
+                        cell.Controls.Add(new LiteralControl(month));
                         rowyear.Cells.Add(cell);
                     }
                     else
                     {
                         string dept = "";
                         string yearfilter = "";
-                        string month = year;
                         for (int j = 0; j < yearcol; j++)
                         {
                             HtmlControls.HtmlTableCell cell = new System.Web.UI.HtmlControls.HtmlTableCell();
@@ -285,14 +284,13 @@ namespace profile.profile.ajax_profile_leavejoin
                     {
                         string dept = "";
                         string yearfilter = "";
-                        string curyear = year;
                         for (int j = 0; j < yearcol; j++)
                         {
                             HtmlControls.HtmlTableCell cell = new System.Web.UI.HtmlControls.HtmlTableCell();
                             dept = deptArr[i].Replace("'", "''");
                             yearfilter = getYearFilter(yearArr[j]);
                             DataView dv = new DataView(dt);
-                            dv.RowFilter = " year='" + curyear + "' and dept='" + dept + "' and " + yearfilter + " ";
+                            dv.RowFilter = " year='" + year + "' and dept='" + dept + "' and " + yearfilter + " ";
                             int yearcounttmp = 0;
                             foreach (DataRowView dr in dv)
                             {
