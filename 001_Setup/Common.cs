@@ -227,11 +227,10 @@ namespace Setup
         {
             try
             {
-                string striped = connectionstring;
                 string part;
                 string servername;//服务器名
                 string databasename;//数据库名
-                string[] arr = striped.Split(';');
+                string[] arr = connectionstring.Split(';');
 
                 for (int i = 0; i < arr.Length; i++)
                 {

@@ -16,7 +16,7 @@ namespace Setup
                 using (ServerManager manager = new ServerManager())
                 {
                     Configuration config = manager.GetApplicationHostConfiguration();
-                    ConfigurationSection section = config.GetSection("system.webServer/security/isapiCgiRestriction");;
+                    ConfigurationSection section = config.GetSection("system.webServer/security/isapiCgiRestriction");
                     ConfigurationElementCollection collection = section.GetCollection();
                     foreach (ConfigurationElement item in collection)
                     {

@@ -54,7 +54,7 @@ namespace profile.profile
                 if (c is LinkButton)
                 {
                     LinkButton month_button = (LinkButton)c;
-                    if (month_button.CommandArgument.ToString() == month.ToString())
+                    if (month_button.CommandArgument == month.ToString())
                     {
                         month_button.CssClass = "btn btn-flat btn-sm btn-success";
                     }
@@ -71,7 +71,7 @@ namespace profile.profile
         protected void lbm_click(object sender, EventArgs e)
         {
             LinkButton lb = (LinkButton)sender;
-            string month = lb.CommandArgument.ToString();
+            string month = lb.CommandArgument;
             ViewState["month"] = month;
             setCurrentMonth(int.Parse(month));
             Bind();
@@ -97,7 +97,6 @@ namespace profile.profile
         public DataSet GetData(DateTime dt)
         {
 
-            string coursetype = ddl_coursetype.SelectedItem.Value;
             string ym = dt.Year + "-" + dt.Month + "-1";
             string ymNext;
             DateTime dtTime = DateTime.Parse(ym);
@@ -123,7 +122,7 @@ namespace profile.profile
 
             DataSet ds = DBHelper.Instance.ExeDataSet(sql);
 
-            return ds; ;
+            return ds;
         }
 
 
@@ -166,7 +165,7 @@ namespace profile.profile
                         }
                         else
                         {
-                            if ((currmonthFirstday.AddDays(c - 1).DayOfWeek).ToString() != "Saturday" && (currmonthFirstday.AddDays(c - 1).DayOfWeek).ToString() != "Sunday")
+                            if (currmonthFirstday.AddDays(c - 1).DayOfWeek != DayOfWeek.Saturday && currmonthFirstday.AddDays(c - 1).DayOfWeek != DayOfWeek.Sunday)
                             {
                                 HtmlTableCell th = new HtmlTableCell("th");
                                 th.Attributes.Add("class", "tbheader");

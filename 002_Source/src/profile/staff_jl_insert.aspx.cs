@@ -83,13 +83,11 @@ namespace profile.profile
 
             }
 
-            string samaccount = opname;
             string guid = Guid.NewGuid().ToString();
             int length = FileUpload1.PostedFile.ContentLength;
             string contentType = FileUpload1.PostedFile.ContentType;
             string filename = System.IO.Path.GetFileName(FileUpload1.PostedFile.FileName);
             string fileExt = System.IO.Path.GetExtension(FileUpload1.PostedFile.FileName).Replace(".", "");
-            string uploadby = samaccount;
             Byte[] MyHistory = new System.IO.BinaryReader(FileUpload1.PostedFile.InputStream).ReadBytes(length);
             float dbsize = length / 1024.0f;
             SqlConnection con = new SqlConnection(Helper.GetCon());
@@ -122,7 +120,7 @@ values
 0,
 @guid);  select SCOPE_IDENTITY()";
             SqlParameter samaccount1 = new SqlParameter("@samaccount", SqlDbType.NVarChar, 200);
-            samaccount1.Value = uploadby;
+            samaccount1.Value = opname;
             cmd.Parameters.Add(samaccount1);
             SqlParameter history = new SqlParameter("@history", SqlDbType.Image);
             history.Value = MyHistory;

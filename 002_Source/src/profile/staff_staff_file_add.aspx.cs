@@ -56,7 +56,6 @@ namespace profile.profile
             }
             string docno = "";
             string ext2 = Path.GetExtension(FileUpload1.PostedFile.FileName).Replace(".", "");
-            string samaccount = created;
             Byte[] history = new BinaryReader(FileUpload1.PostedFile.InputStream).ReadBytes(length);
 
             double docsize = length / 1024f;  //换算成KB
@@ -69,7 +68,7 @@ namespace profile.profile
             myCommand.CommandText = " insert into hr_docs(samaccount,history,filename,ext,length,contentType,size,doctype,docname,docno,isdelete,guid,staffid) values " +
                 " (@samaccount,@history,@filename,@ext,@length,@contenttype,@size,@doctype,@docname,@docno,0,@guid,@staffid);  select SCOPE_IDENTITY()";
             SqlParameter doc1 = new SqlParameter("@samaccount", SqlDbType.NVarChar, 200);
-            doc1.Value = samaccount;
+            doc1.Value = created;
             myCommand.Parameters.Add(doc1);
             //文档图片
             SqlParameter doc2 = new SqlParameter("@history", SqlDbType.Image);

@@ -162,19 +162,19 @@ namespace learning.learning
             {
                 if (cl is TextBox)
                 {
-                    ((TextBox)cl).ClientIDMode = System.Web.UI.ClientIDMode.Static; ;
+                    ((TextBox)cl).ClientIDMode = System.Web.UI.ClientIDMode.Static;
                     ((TextBox)cl).CssClass = "form-control btn-flat";
                 }
 
                 if (cl is DropDownList)
                 {
-                    ((DropDownList)cl).ClientIDMode = System.Web.UI.ClientIDMode.Static; ;
+                    ((DropDownList)cl).ClientIDMode = System.Web.UI.ClientIDMode.Static;
                     ((DropDownList)cl).CssClass = "form-control btn-flat";
                 }
 
                 if (cl is RadioButtonList)
                 {
-                    ((RadioButtonList)cl).ClientIDMode = System.Web.UI.ClientIDMode.Static; ;
+                    ((RadioButtonList)cl).ClientIDMode = System.Web.UI.ClientIDMode.Static;
                     ((RadioButtonList)cl).CssClass = "form-control btn-flat";
                 }
             }
@@ -182,16 +182,13 @@ namespace learning.learning
         
         protected void add_Click(object sender, EventArgs e)
         {
-            string f = "";
             object staffid = -1;
             string strSql = "";
             strSql = " insert into hr_profiles ( opusername , opuid,  ";
 
-            foreach (object c in pnl.Controls)
+            foreach (Control s in pnl.Controls)
             {
-                Control s = (Control)c;
-                f = s.GetType().Name;
-                switch (f)
+                switch (s.GetType().Name)
                 {
                     case "TextBox":
                         strSql = strSql + s.ID.Replace("dt_", "") + ", ";
@@ -209,11 +206,9 @@ namespace learning.learning
             }
             strSql = strSql + " opdate ) values ('" + SqlText(opusername) + "','" + opuid + "',  ";
 
-            foreach (object c in pnl.Controls)
+            foreach (Control s in pnl.Controls)
             {
-                Control s = (Control)c;
-                f = s.GetType().Name;
-                switch (f)
+                switch (s.GetType().Name)
                 {
                     case "TextBox":
                         TextBox t = (TextBox)s;
@@ -264,17 +259,13 @@ namespace learning.learning
         protected void update_Click(object sender, EventArgs e)
         {
             object staffid = Request.QueryString["staffid"];
-            object crc = -1;
             string strSql = "";
-            string f = "";
 
             strSql = " update hr_profiles set  lastopusername='" + SqlText(opusername) + "',   ";
 
-            foreach (object c in pnl.Controls)
+            foreach (Control s in pnl.Controls)
             {
-                Control s = (Control)c;
-                f = s.GetType().Name;
-                switch (f)
+                switch (s.GetType().Name)
                 {
                     case "TextBox":
                         TextBox t = (TextBox)s;
@@ -295,7 +286,7 @@ namespace learning.learning
                         }
                         break;
                     case "DropDownList":
-                        if (((DropDownList)s).ID == "ddl_deptid")
+                        if (s.ID == "ddl_deptid")
                         {
                             strSql = strSql + " deptid='" + SqlText(((DropDownList)s).SelectedItem.Value) + "', ";
 
@@ -309,7 +300,7 @@ namespace learning.learning
                         }
                         break;
                     case "RadioButtonList":
-                        strSql = strSql + ((RadioButtonList)s).ID.Replace("rbl_", "") + "='" + SqlText(((RadioButtonList)s).Text) + "', ";
+                        strSql = strSql + s.ID.Replace("rbl_", "") + "='" + SqlText(((RadioButtonList)s).Text) + "', ";
                         break;
 
                 }
@@ -341,14 +332,14 @@ namespace learning.learning
 
             if (dr != null)
             {
-                foreach (object c in pnl.Controls)
+                foreach (Control c in pnl.Controls)
                 {
-                    controlName = ((Control)c).GetType().Name;
+                    controlName = c.GetType().Name;
                     switch (controlName)
                     {
                         case "TextBox":
-                            fieldValue = dr[((Control)c).ID.Replace("dt_", "").Replace("ddl_", "").Replace("rbl_", "")].ToString();
-                            if (((TextBox)c).ID.StartsWith("dt_"))
+                            fieldValue = dr[c.ID.Replace("dt_", "").Replace("ddl_", "").Replace("rbl_", "")].ToString();
+                            if (c.ID.StartsWith("dt_"))
                             {
                                 if (fieldValue != "")
                                 {
@@ -363,10 +354,10 @@ namespace learning.learning
                             break;
                         case "DropDownList":
                             ((DropDownList)c).SelectedIndex = -1;
-                            fieldValue = dr[((Control)c).ID.Replace("dt_", "").Replace("ddl_", "").Replace("rbl_", "")].ToString();
+                            fieldValue = dr[c.ID.Replace("dt_", "").Replace("ddl_", "").Replace("rbl_", "")].ToString();
                             try
                             {
-                                if (((DropDownList)c).ID == "ddl_deptid")
+                                if (c.ID == "ddl_deptid")
                                 {
                                     ((DropDownList)c).Items.FindByValue(fieldValue).Selected = true;
                                 }
@@ -384,7 +375,7 @@ namespace learning.learning
                   
                             break;
                         case "RadioButtonList":
-                            fieldValue = dr[((Control)c).ID.Replace("dt_", "").Replace("ddl_", "").Replace("rbl_", "")].ToString();
+                            fieldValue = dr[c.ID.Replace("dt_", "").Replace("ddl_", "").Replace("rbl_", "")].ToString();
                             ((RadioButtonList)c).SelectedIndex = -1;
                             try
                             {
