@@ -65,14 +65,14 @@ namespace Setup
         {
             try
             {
-                string str = "IIS_IUSRS";
+                string account = "IIS_IUSRS";
                 DirectoryInfo directory = new DirectoryInfo(pathname);
                 if ((directory.Attributes & FileAttributes.ReadOnly) != 0)
                 {
                     directory.Attributes = FileAttributes.Normal;
                 }
                 DirectorySecurity accessControl = directory.GetAccessControl();
-                accessControl.AddAccessRule(new FileSystemAccessRule(str, FileSystemRights.FullControl, InheritanceFlags.ObjectInherit | InheritanceFlags.ContainerInherit, PropagationFlags.None, AccessControlType.Allow));
+                accessControl.AddAccessRule(new FileSystemAccessRule(account, FileSystemRights.FullControl, InheritanceFlags.ObjectInherit | InheritanceFlags.ContainerInherit, PropagationFlags.None, AccessControlType.Allow));
                 directory.SetAccessControl(accessControl);
                 return true;
             }

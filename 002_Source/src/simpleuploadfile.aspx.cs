@@ -79,8 +79,6 @@ public class SimlpeUploadFile : System.Web.UI.Page
 
             string mark = DateTime.Now.ToString("yyMMddHHmmss");
             string div2 = "div_" + mark;
-            string a2 = "a_" + mark;
-            string rem = "r_" + mark;
 
             cid = HttpUtility.JavaScriptStringEncode(Request.QueryString["cid"]);
             strJs = "window.opener.AddAttach('" + cid + "','" + div2 + "','" + url + "','" + name + "'); self.close();";

@@ -52,12 +52,12 @@ namespace profile.profile
                     var avt = dr["avtor"].ToString();
                     var imgpath = "../uploads/staff/" + avt;
                     avtor.Text="<a target=_blank href=\"" + HttpUtility.HtmlEncode(imgpath) + "\"><img id=avtor  class='img-thumbnail' src=\"" + HttpUtility.HtmlEncode(imgpath) + "\"></a>";
-                    var dt_birthday = dr["birthday"].ToString();
+                    var birthday = dr["birthday"].ToString();
                         try
                         {
-                            if (dt_birthday != "")
+                            if (birthday != "")
                             {
-                                var dt = System.DateTime.Parse(dt_birthday);
+                                var dt = System.DateTime.Parse(birthday);
                                 if (dt.Year != 1900)
                                 {
                                     age.Text = Helper.Age(dt) + "岁";

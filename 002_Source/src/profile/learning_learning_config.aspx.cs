@@ -80,13 +80,13 @@ namespace profile.profile
 
         public void Bind()
         {
-            DateTime dtNow = DateTime.Parse(ddl_year.SelectedItem.Value + "-" + ViewState["month"] + "-1");
-            DataSet ds = GetData(dtNow);
+            DateTime dtMonth = DateTime.Parse(ddl_year.SelectedItem.Value + "-" + ViewState["month"] + "-1");
+            DataSet ds = GetData(dtMonth);
             if (ds != null)
             {
                 DataTable courses = ds.Tables[0];
                 DataTable sessions = ds.Tables[1];
-                CountWeekAndDay(dtNow, courses, sessions);
+                CountWeekAndDay(dtMonth, courses, sessions);
 
             }
             lbl_y_m.Text = ddl_year.SelectedItem.Value + "-" + ViewState["month"];

@@ -55,7 +55,7 @@ namespace profile.profile
                 docname = txt_name.Text;
             }
             string docno = "";
-            string ext2 = Path.GetExtension(FileUpload1.PostedFile.FileName).Replace(".", "");
+            string fileExt = Path.GetExtension(FileUpload1.PostedFile.FileName).Replace(".", "");
             Byte[] history = new BinaryReader(FileUpload1.PostedFile.InputStream).ReadBytes(length);
 
             double docsize = length / 1024f;  //换算成KB
@@ -67,33 +67,33 @@ namespace profile.profile
             myCommand.Connection = myConnection;
             myCommand.CommandText = " insert into hr_docs(samaccount,history,filename,ext,length,contentType,size,doctype,docname,docno,isdelete,guid,staffid) values " +
                 " (@samaccount,@history,@filename,@ext,@length,@contenttype,@size,@doctype,@docname,@docno,0,@guid,@staffid);  select SCOPE_IDENTITY()";
-            SqlParameter doc1 = new SqlParameter("@samaccount", SqlDbType.NVarChar, 200);
-            doc1.Value = created;
-            myCommand.Parameters.Add(doc1);
+            SqlParameter psamaccount = new SqlParameter("@samaccount", SqlDbType.NVarChar, 200);
+            psamaccount.Value = created;
+            myCommand.Parameters.Add(psamaccount);
             //文档图片
-            SqlParameter doc2 = new SqlParameter("@history", SqlDbType.Image);
-            doc2.Value = history;
-            myCommand.Parameters.Add(doc2);
+            SqlParameter phistory = new SqlParameter("@history", SqlDbType.Image);
+            phistory.Value = history;
+            myCommand.Parameters.Add(phistory);
             //文档名称
-            SqlParameter doc3 = new SqlParameter("@filename", SqlDbType.NVarChar, 200);
-            doc3.Value = filename;
-            myCommand.Parameters.Add(doc3);
+            SqlParameter pfilename = new SqlParameter("@filename", SqlDbType.NVarChar, 200);
+            pfilename.Value = filename;
+            myCommand.Parameters.Add(pfilename);
             //文档后缀
-            SqlParameter doc4 = new SqlParameter("@ext", SqlDbType.NVarChar, 200);
-            doc4.Value = ext2;
-            myCommand.Parameters.Add(doc4);
+            SqlParameter pext = new SqlParameter("@ext", SqlDbType.NVarChar, 200);
+            pext.Value = fileExt;
+            myCommand.Parameters.Add(pext);
             //文档length
-            SqlParameter doc5 = new SqlParameter("@length", SqlDbType.Int);
-            doc5.Value = length;
-            myCommand.Parameters.Add(doc5);
+            SqlParameter plength = new SqlParameter("@length", SqlDbType.Int);
+            plength.Value = length;
+            myCommand.Parameters.Add(plength);
             //文档contentType
-            SqlParameter doc6 = new SqlParameter("@contentType", SqlDbType.NVarChar, 200);
-            doc6.Value = contentType;
-            myCommand.Parameters.Add(doc6);
+            SqlParameter pcontenttype = new SqlParameter("@contentType", SqlDbType.NVarChar, 200);
+            pcontenttype.Value = contentType;
+            myCommand.Parameters.Add(pcontenttype);
             //文档size
-            SqlParameter doc7 = new SqlParameter("@size", SqlDbType.Float);
-            doc7.Value = docsize;
-            myCommand.Parameters.Add(doc7);
+            SqlParameter psize = new SqlParameter("@size", SqlDbType.Float);
+            psize.Value = docsize;
+            myCommand.Parameters.Add(psize);
 
             myCommand.Parameters.AddWithValue("@guid", guid);
             myCommand.Parameters.AddWithValue("@doctype", this.rbl_types.SelectedItem.Value);
